@@ -5,7 +5,6 @@ using GenericList.Common.Consts;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.Data;
 using GenericList.Common.Exceptions;
-using GenericList.Common.Env;
 using GenericList.Common.Resources;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using System.Data;

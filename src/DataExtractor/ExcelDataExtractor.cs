@@ -6,14 +6,12 @@ using System.Linq;
 using AdvanceSoftware.ExcelCreator;
 using AdvanceSoftware.ExcelCreator.Xls;
 using GenericList.Common.Data;
-using GenericList.Common.Env;
 using GenericList.Common.Exceptions;
 using GenericList.Common.Util;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder;
 using GenericList.Common.Resources;
 using System.Collections.Generic;
-using Datas = GenericList.Common.Data.CollectionUtils;
 using GenericList.Common.Consts;
 
 namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {

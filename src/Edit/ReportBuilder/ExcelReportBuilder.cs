@@ -7,15 +7,12 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 	using GenericList.Common.Configuration.Server;
 	using GenericList.Common.Configuration.Server.Azure;
 	using GenericList.Common.DataModel;
-	using GenericList.Common.DataModel.ServerAzureConfig;
 	using GenericList.Common.Log;
 	using GenericList.Common.Resources;
 	using GenericList.Common.Util;
-	using GenericList.Runtime.Listrante.Edit.Ex;
 	using GenericList.Runtime.Listrante.Edit.Ex.ReportBuilder;
 	using GenericList.Runtime.Listrante.Exceptions;
 	using GenericList.Runtime.Listrante.Model.Input;
-	using GenericList.Runtime.Listrante.Model.Output;
 	using GenericList.Runtime.Listrante.Util;
 	using GenericList.Runtime.Reporting.Taltavio.Common;
 	using System.IO;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using GenericList.Runtime.Listrante.Model.Input;
-using GenericList.Runtime.Listrante.Model.Repository;
 using GenericList.Runtime.Listrante.Edit.Ex.ReportBuilder;
 
 namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder

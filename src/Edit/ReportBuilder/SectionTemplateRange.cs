@@ -1,7 +1,5 @@
-using GenericList.Common.Constraint;
 
 using GenericList.Runtime.Listrante.Exceptions;
-using GenericList.Runtime.Listrante.Model.Repository;
 
 namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder
 {

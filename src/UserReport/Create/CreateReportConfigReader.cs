@@ -9,7 +9,6 @@ using GenericList.Common.DataModel;
 using GenericList.Common.Log;
 using GenericList.Common.Resources;
 using GenericList.Common.Util;
-using GenericList.Runtime.Listrante.Common;
 using GenericList.Runtime.Listrante.UserReport;
 
 namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {

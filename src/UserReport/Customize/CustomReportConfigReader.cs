@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using GenericList.Common.Consts.DBConsts;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.DataModel;
 using GenericList.Common.Log;

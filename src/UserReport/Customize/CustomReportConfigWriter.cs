@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using GenericList.Common.Consts.DBConsts;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.DataModel;
 using GenericList.Common.Log;
