@@ -10,6 +10,7 @@ using AdvanceSoftware.ExcelCreator;
 using AdvanceSoftware.ExcelCreator.Xlsx;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using GenericList.Common.Consts;
+using Enums = GenericList.Common.Consts.Enums;
 using GenericList.Common.Exceptions;
 using GenericList.Common.Resources;
 using GenericList.Common.Util;

@@ -194,7 +194,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			ExContext.RowIndex += ExContext.PrevHeight;
 			logger.DebugFormat("Move Row Index. [{0}] -> [{1}]", scale, ExContext.RowIndex);
 
-			this.CopyTemplate(sectionId, isFw);
+			this.CopyTemplate(sectionId, isFw: isFw);
 
 			ExContext.RowCount++;
 
@@ -224,7 +224,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			ExContext.ColumnIndex += ExContext.PrevWidth;
 			logger.DebugFormat("Move Column Index. [{0}] -> [{1}]", scale, ExContext.ColumnIndex);
 
-			this.CopyTemplate(sectionId, isFw);
+			this.CopyTemplate(sectionId, isFw: isFw);
 
 			ExContext.ColumnCount++;
 

@@ -927,7 +927,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 pReportId,                                                             // ReportId
                 EVENT_ID_DETAIL,                                                       // EventId
                 DetailStartPosType.CellPosition,                                       // DetailStartPosType
-                Y,                                                                     // DetailStartPos_RowIndex
+                Y - 1,                                                                 // DetailStartPos_RowIndex
                 X - 1,                                                                 // DetailStartPos_ColumnIndex
                 Word.UserReportRemark,                                                 // Remark
                 reportRepository.ExcelReportEvent.Count() + 1
