@@ -1,7 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using GenericList.Common.Configuration;
+using GenericList.Common.DataModel;
+using GenericList.Common.Util;
+using GenericList.Runtime.Listrante.Model.Input;
 using GenericList.Runtime.Reporting.Taltavio.DataExtractor;
+using GenericList.Runtime.Reporting.Taltavio.UserReport;
+using GenericList.Runtime.Reporting.Taltavio.UserReport.Create;
+using GenericList.Runtime.Reporting.Taltavio.UserReport.Customize;
 
 namespace Example {
     /// <summary>
@@ -13,13 +22,17 @@ namespace Example {
                 switch (args.Length > 0 ? args[0] : "") {
                     case "extract": return Extract(args);
                     case "put": return Put(args);
+                    case "config": return Config(args);
+                    case "customize-write": return CustomizeWrite(args);
+                    case "customize-read": return CustomizeRead(args);
                 }
-                Console.Error.WriteLine("usage: Example.exe extract <book> <cell1> <cell2> [sheet] | put <book> <cell> <value>");
-                return 2;
-            } catch (Exception ex) when (!(ex is IndexOutOfRangeException)) {
+            } catch (IndexOutOfRangeException) {
+            } catch (Exception ex) {
                 Console.Error.WriteLine(ex.Message);
                 return 1;
             }
+            Console.Error.WriteLine("usage: see README.md");
+            return 2;
         }
 
         /// <summary>範囲の書式付き文字列を 1 行ずつタブ区切りで表示する</summary>
@@ -46,6 +59,85 @@ namespace Example {
             extractor.SetData(args[2], value);
             extractor.Close(true);
             return 0;
+        }
+    
+        /// <summary>作成設定を読み、リポジトリとエラーを表示する</summary>
+        private static int Config(string[] args) {
+            CreateReportConfigReader reader = ReadCreateConfig(args[1], args[2]);
+            PrintRepository(reader.RepoData, reader.ErrorList);
+            return 0;
+        }
+
+        /// <summary>作成設定からカスタマイズ設定を書き出す</summary>
+        private static int CustomizeWrite(string[] args) {
+            CreateReportConfigReader reader = ReadCreateConfig(args[1], args[2]);
+            string reportId = reader.RepoData.ReportRepositoryList[0].Basical[0].ReportId;
+            CustomReportConfigWriter writer = new CustomReportConfigWriter();
+            writer.RepoData = reader.RepoData;
+            writer.FileObject = ConfigFileObject(".xlsx", reportId, args[3]);
+            writer.Write();
+            Console.WriteLine(Path.Combine(args[3], reportId + "_Config.xlsx"));
+            return 0;
+        }
+
+        /// <summary>作成設定にカスタマイズ設定を適用し、リポジトリとエラーを表示する</summary>
+        private static int CustomizeRead(string[] args) {
+            CreateReportConfigReader reader = ReadCreateConfig(args[1], args[2]);
+            CustomReportConfigReader customReader = new CustomReportConfigReader();
+            customReader.RepoData = reader.RepoData;
+            customReader.FileObject = ConfigFileObject(args[3], null, null);
+            customReader.Read();
+            PrintRepository(reader.RepoData, reader.ErrorList.Concat(customReader.ErrorList));
+            return 0;
+        }
+
+        /// <summary>作成設定を読む</summary>
+        internal static CreateReportConfigReader ReadCreateConfig(string projectDir, string configPath) {
+            ProjectConfigManager.ProjectPath = projectDir;
+            CreateReportConfigReader reader = new CreateReportConfigReader();
+            reader.FileObject = ConfigFileObject(configPath, null, null);
+            reader.Read();
+            return reader;
+        }
+
+        /// <summary>拡張子に合わせた設定ファイルオブジェクトを作る</summary>
+        private static BaseExcelConfigFileObject ConfigFileObject(string configPath, string reportId, string outputDir) {
+            BaseExcelConfigFileObject fileObject = Path.GetExtension(configPath).ToLower() == ".xls" ?
+                (BaseExcelConfigFileObject)new XlsConfigFileObject() : new XlsxConfigFileObject();
+            fileObject.UserReportInfo = new UserReportInfo { ReportId = reportId, OutputDir = outputDir };
+            fileObject.UserReportInfo.UploadTemplatePath[UserReportInfo.CONFIG] = configPath;
+            return fileObject;
+        }
+
+        /// <summary>データ転送の CSV 列番号（1 から）</summary>
+        internal static int CsvColumn(RepositoryData data, ReportRepository.DataTransferRow transfer) {
+            return data.CsvDic[transfer.CsvItemKey].CsvItem.First(c => c.CsvItemKey == transfer.CsvItemId).ItemOrder;
+        }
+
+        private static void PrintRepository(RepositoryData data, IEnumerable<string> errors) {
+            foreach (ReportRepository repository in data.ReportRepositoryList) {
+                ReportRepository.ExcelBasicalRow basical = repository.ExcelBasical[0];
+                Console.WriteLine("report {0}: template {1} sheet {2}, detail start {3}{4}", repository.Basical[0].ReportId,
+                    basical.TemplateFileName, basical.TemplateSheet, ExcelUtil.ConvertToColString(basical.DetailStartColumn + 1), basical.DetailStartRow + 1);
+                foreach (ReportRepository.ExcelReportSectionRow section in repository.ExcelReportSection) {
+                    Console.WriteLine("section {0}: odd {1}{2}:{3}{4} even {5}{6}:{7}{8}", section.SectionId,
+                        ExcelUtil.ConvertToColString(section.StartColumnOdd), section.StartRowOdd, ExcelUtil.ConvertToColString(section.EndColumnOdd), section.EndRowOdd,
+                        ExcelUtil.ConvertToColString(section.StartColumnEven), section.StartRowEven, ExcelUtil.ConvertToColString(section.EndColumnEven), section.EndRowEven);
+                }
+                foreach (ReportRepository.ExcelReportItemRow item in repository.ExcelReportItem) {
+                    Console.WriteLine("item {0}.{1}: row +{2} column +{3}", item.SectionId, item.ItemId, item.RelativeRow, item.RelativeColumn);
+                }
+                foreach (ReportRepository.DataTransferRow transfer in repository.DataTransfer) {
+                    Console.WriteLine("transfer {0}.{1}: {2} {3} display {4}", transfer.SectionId, transfer.ItemId, transfer.TransferType,
+                        string.IsNullOrEmpty(transfer.CsvItemId) ? transfer.FixedValue ?? transfer.ParamId : "column " + CsvColumn(data, transfer), transfer.DisplayFlg);
+                }
+                foreach (ReportRepository.ReportDetailEventRow detailEvent in repository.ReportDetailEvent) {
+                    Console.WriteLine("event {0}.{1}: print {2}", detailEvent.SectionId, detailEvent.DetailEventId, detailEvent.PrintControlType);
+                }
+            }
+            foreach (string error in errors) {
+                Console.WriteLine("error: " + error);
+            }
         }
     }
 }

@@ -202,12 +202,15 @@ namespace AdvanceSoftware.ExcelCreator {
             set { cell.Each(c => c.CellStyle = cell.creator.StyleWithFormat(c.CellStyle, value)); }
         }
 
-        /// <summary>true で範囲を結合、false で範囲に掛かる結合を解除</summary>
+        /// <summary>true で範囲を結合（単一セルでは何もしない）、false で範囲に掛かる結合を解除</summary>
         public bool MergeCells {
             set {
                 cell.creator.Run(() => {
-                    cell.creator.RemoveMerges(cell.Sheet, cell.sx, cell.sy, cell.ex, cell.ey);
-                    if (value && (cell.ex > cell.sx || cell.ey > cell.sy)) {
+                    bool range = cell.ex > cell.sx || cell.ey > cell.sy;
+                    if (!value || range) {
+                        cell.creator.RemoveMerges(cell.Sheet, cell.sx, cell.sy, cell.ex, cell.ey);
+                    }
+                    if (value && range) {
                         cell.creator.AddMerge(cell.Sheet, new CellRangeAddress(cell.sy, cell.ey, cell.sx, cell.ex));
                     }
                 });

@@ -15,7 +15,7 @@ namespace AdvanceSoftware.ExcelCreator {
     /// XlsCreator と XlsxCreator の共通部分（NPOI の IWorkbook を操作する）
     /// </summary>
     public abstract class CreatorBase : Component {
-        internal const int ErrOpen = 1, ErrOperation = 2, ErrSave = 3, ErrPdf = 4;
+        internal const int ErrOpen = 1, ErrOperation = 2;
 
         internal IWorkbook book;
         private string outputPath;
@@ -129,8 +129,8 @@ namespace AdvanceSoftware.ExcelCreator {
                         if (pdfPath != null) {
                             SetProperties();
                         }
-                        for (int i = 0; FullCalcOnLoad && i < book.NumberOfSheets; i++) {
-                            book.GetSheetAt(i).ForceFormulaRecalculation = true;
+                        if (FullCalcOnLoad) {
+                            ForceRecalculation();
                         }
                         using (var fs = new FileStream(outputPath, FileMode.Create, FileAccess.Write)) {
                             book.Write(fs, false);
@@ -152,6 +152,9 @@ namespace AdvanceSoftware.ExcelCreator {
         /// <summary>Title, Author, Subject を文書プロパティに書き込む</summary>
         internal abstract void SetProperties();
 
+        /// <summary>開くときに再計算させるフラグを立てる</summary>
+        internal abstract void ForceRecalculation();
+
         private void ConvertToPdf(string file, string pdfPath) {
             string dir = Path.Combine(Path.GetTempPath(), "excelcreator-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -162,7 +165,8 @@ namespace AdvanceSoftware.ExcelCreator {
                 };
                 string output;
                 using (var p = Process.Start(psi)) {
-                    output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                    var error = p.StandardError.ReadToEndAsync();
+                    output = p.StandardOutput.ReadToEnd() + error.Result;
                     p.WaitForExit();
                 }
                 string pdf = Path.Combine(dir, Path.GetFileNameWithoutExtension(file) + ".pdf");

@@ -46,6 +46,10 @@ namespace AdvanceSoftware.ExcelCreator.Xls {
             anchor.Dy2 = rowPx > 0 ? (int)(dyPx / rowPx * 255) : 0;
         }
 
+        internal override void ForceRecalculation() {
+            ((HSSFWorkbook)book).ForceFormulaRecalculation = true;
+        }
+
         internal override void SetProperties() {
             var wb = (HSSFWorkbook)book;
             if (wb.SummaryInformation == null) {

@@ -46,6 +46,10 @@ namespace AdvanceSoftware.ExcelCreator.Xlsx {
             anchor.Dy2 = (int)(dyPx * 9525);
         }
 
+        internal override void ForceRecalculation() {
+            ((XSSFWorkbook)book).SetForceFormulaRecalculation(true);
+        }
+
         internal override void SetProperties() {
             var core = ((XSSFWorkbook)book).GetProperties().CoreProperties;
             core.Title = Pdf.Title;
