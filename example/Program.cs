@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using GenericList.Common.Configuration;
+using GenericList.Common.Consts.Enums;
 using GenericList.Common.DataModel;
 using GenericList.Common.Util;
+using GenericList.Runtime.Listrante.Edit.Ex.ReportBuilder;
+using GenericList.Runtime.Listrante.Model;
 using GenericList.Runtime.Listrante.Model.Input;
 using GenericList.Runtime.Reporting.Taltavio.DataExtractor;
+using GenericList.Runtime.Reporting.Taltavio.Edit;
+using GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder;
 using GenericList.Runtime.Reporting.Taltavio.UserReport;
 using GenericList.Runtime.Reporting.Taltavio.UserReport.Create;
 using GenericList.Runtime.Reporting.Taltavio.UserReport.Customize;
@@ -25,6 +31,7 @@ namespace Example {
                     case "config": return Config(args);
                     case "customize-write": return CustomizeWrite(args);
                     case "customize-read": return CustomizeRead(args);
+                    case "report": return Report(args);
                 }
             } catch (IndexOutOfRangeException) {
             } catch (Exception ex) {
@@ -89,6 +96,105 @@ namespace Example {
             customReader.Read();
             PrintRepository(reader.RepoData, reader.ErrorList.Concat(customReader.ErrorList));
             return 0;
+        }
+
+        /// <summary>
+        /// 帳票エンジンの役割で、作成設定と CSV から帳票を出力する：
+        /// 1 ページ目に PAGE_HEADER 帯（CSV 1 行目の値）、CSV 1 行ごとに DETAILS 帯、最後にサマリ値
+        /// </summary>
+        private static int Report(string[] args) {
+            CreateReportConfigReader reader = ReadCreateConfig(args[1], args[2]);
+            RepositoryData data = reader.RepoData;
+            int customize = Array.IndexOf(args, "--customize");
+            if (customize > 0) {
+                CustomReportConfigReader customReader = new CustomReportConfigReader();
+                customReader.RepoData = data;
+                customReader.FileObject = ConfigFileObject(args[customize + 1], null, null);
+                customReader.Read();
+            }
+            ReportRepository repository = data.ReportRepositoryList[0];
+            string reportId = repository.Basical[0].ReportId;
+            DataTable table = ReadCsv(data.CsvDic[repository.DataSource[0].DataSourceId].Csv[0], args[3]);
+
+            CommonData commonData = new CommonData();
+            commonData.RepositoryData = data;
+            commonData.InputData.ReportOutuptDir = args[4];
+            commonData.InputData.PrintInfoList.Add(new PrintInfo { PrintDiv = args.Contains("--pdf") ? PrintDiv.PDF : PrintDiv.EX });
+            DataInfo detail = new DataInfo { ReportId = reportId, ReportEvent = repository.ReportEvent.First(e => e.EventId == "DETAIL") };
+            commonData.DataObjectContainer.Add(detail, new DataObject(table));
+
+            BaseExcelReportFileObject fileObject = Path.GetExtension(repository.ExcelBasical[0].TemplateFileName).ToLower() == ".xls" ?
+                (BaseExcelReportFileObject)new XlsReportFileObject() : new XlsxReportFileObject();
+            fileObject.CommonData = commonData;
+            fileObject.Open();
+            bool editErrorOccurred = true;
+            try {
+                ExcelReportBuilder builder = new ExcelReportBuilder();
+                builder.CommonData = commonData;
+                builder.FileObject = fileObject;
+                builder.ReportId = reportId;
+                builder.Init();
+                builder.Context.IsFirstEvent = true;
+                builder.AddNewPage();
+
+                Dictionary<EventSummaryInfo, int> summaries = new Dictionary<EventSummaryInfo, int>();
+                ReportRepository.ExcelReportSectionRow header = repository.ExcelReportSection.FirstOrDefault(s => s.SectionId == "PAGE_HEADER");
+                if (header != null) {
+                    builder.Context.IsPageEvent = true;
+                    builder.SetActivePosition(header.StartColumnOdd - 1, header.StartRowOdd - 1);
+                    builder.CopyTemplate(header.SectionId);
+                    PutBand(builder, data, repository, header.SectionId, table.Rows[0], summaries);
+                    builder.Context.IsPageEvent = false;
+                }
+                builder.MoveDetailStartPosition();
+                foreach (DataRow row in table.Rows) {
+                    builder.AddNewRow("DETAILS");
+                    PutBand(builder, data, repository, "DETAILS", row, summaries);
+                }
+                foreach (KeyValuePair<EventSummaryInfo, int> summary in summaries) {
+                    summary.Key.Amount = table.Rows.Cast<DataRow>().Sum(r => decimal.Parse((string)r[summary.Value - 1], CultureInfo.InvariantCulture));
+                    builder.PutLastSummaryValue(summary.Key);
+                }
+                builder.Terminate();
+                editErrorOccurred = false;
+            } finally {
+                fileObject.Close(editErrorOccurred);
+            }
+            Console.WriteLine(fileObject.FilePath2 ?? fileObject.FilePath);
+            return 0;
+        }
+
+        /// <summary>帯の項目に値を出力し、サマリ項目は位置を登録する</summary>
+        private static void PutBand(ExcelReportBuilder builder, RepositoryData data, ReportRepository repository, string sectionId, DataRow row, Dictionary<EventSummaryInfo, int> summaries) {
+            foreach (ReportRepository.DataTransferRow transfer in repository.DataTransfer.Where(t => t.SectionId == sectionId && t.DisplayFlg)) {
+                switch (transfer.TransferType) {
+                    case TransferType.Fixed:
+                        builder.PutValue(sectionId, transfer.ItemId, transfer.FixedValue);
+                        break;
+                    case TransferType.CsvColumn:
+                        builder.PutValue(sectionId, transfer.ItemId, row[CsvColumn(data, transfer) - 1]);
+                        break;
+                    case TransferType.Summary:
+                        EventSummaryInfo summary = new EventSummaryInfo { ItemId = transfer.ItemId };
+                        builder.RegistSummaryPosition(sectionId, transfer.ItemId, summary);
+                        summaries.Add(summary, CsvColumn(data, transfer));
+                        break;
+                }
+            }
+        }
+
+        /// <summary>CSV 定義（文字コード、区切り文字、見出し行）に従って CSV を読む</summary>
+        private static DataTable ReadCsv(CommonCsv.CsvRow csv, string path) {
+            string[] lines = File.ReadAllLines(path, System.Text.Encoding.GetEncoding(new[] { 932, 65001, 1200 }[(int)csv.Encoding]));
+            DataTable table = new DataTable();
+            foreach (string line in lines.Skip(csv.CaptionRow ? 1 : 0).Where(l => l.Length > 0)) {
+                string[] values = line.Split(csv.Delimiter == Delimiter.Tab ? '\t' : ',');
+                while (table.Columns.Count < values.Length) {
+                    table.Columns.Add();
+                }
+                table.Rows.Add(values);
+            }
+            return table;
         }
 
         /// <summary>作成設定を読む</summary>

@@ -414,12 +414,9 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 				RestoreCellValue(escapedValues, escapedFormulas, currPastePos);
 			}
 
-			// PrevSectionId is updated only when values are not restored. With the default
-			// restoreValue=true, every call keeps IsOddRow from being reset by the section check
-			// above.
-			if (!restoreValue) {
-				ExContext.PrevSectionId = sectionId;
-			}
+			// The section is remembered so that the next band of the same section keeps the
+			// odd/even alternation instead of being reset by the section check above.
+			ExContext.PrevSectionId = sectionId;
 			// The odd and even layouts alternate on every call, including pre-print mode where
 			// nothing is copied or pasted.
 			ExContext.IsOddRow = !ExContext.IsOddRow;
