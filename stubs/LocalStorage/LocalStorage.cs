@@ -1,5 +1,4 @@
 // Stand-in for a cloud role's local storage resource: maps a local storage id to a folder on this machine.
-using System.Configuration;
 using System.IO;
 
 namespace GenericList.Runtime.Listrante.Util {
@@ -21,7 +20,7 @@ namespace GenericList.Runtime.Listrante.Util {
         /// <param name="localStorageId">ローカルストレージID</param>
         /// <returns>ルートフォルダのパス</returns>
         public static string GetRootPath(string localStorageId) {
-            string root = ConfigurationManager.AppSettings[KEY_PREFIX + localStorageId];
+            string root = AppSettingsUtil.GetAppSetting(KEY_PREFIX + localStorageId);
             if (string.IsNullOrEmpty(root)) {
                 root = Path.Combine(Path.GetTempPath(), "LocalStorage", localStorageId);
             }

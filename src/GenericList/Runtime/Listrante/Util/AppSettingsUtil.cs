@@ -13,11 +13,29 @@ namespace GenericList.Runtime.Listrante.Util {
         /// <summary>
         /// Azure上で動作しているか
         /// </summary>
-        /// <remarks>呼び出しごとに appSettings を読む。キーが無い場合はfalse。</remarks>
+        /// <remarks>キーが無い場合はfalse。</remarks>
         /// <returns>Azure上の場合はtrue</returns>
         public static bool IsAzurePlatfrom() {
-            string value = ConfigurationManager.AppSettings[KEY_IS_AZURE_PLATFORM];
+            string value = GetAppSetting(KEY_IS_AZURE_PLATFORM);
             return string.Equals(value, bool.TrueString, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// appSettings の値を構成ファイルから読む（無い場合はnull）
+        /// </summary>
+        /// <remarks>
+        /// 実行中に保存された変更も反映されるよう、呼び出しごとにアプリケーションの構成ファイルを読み直す
+        /// （Mono では RefreshSection 後も ConfigurationManager.AppSettings が更新されないため）。
+        /// </remarks>
+        /// <param name="key">キー</param>
+        /// <returns>値</returns>
+        internal static string GetAppSetting(string key) {
+            var map = new ExeConfigurationFileMap {
+                ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile
+            };
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            KeyValueConfigurationElement element = config.AppSettings.Settings[key];
+            return element == null ? null : element.Value;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using Azure.Storage.Blobs;
 using GenericList.Common.Configuration;
@@ -49,8 +48,8 @@ namespace GenericList.Runtime.Listrante.Util {
             string blobName = fullPath.Substring(baseDir.Length).Replace(Path.DirectorySeparatorChar, '/');
 
             return DownloadBlob(
-                ConfigurationManager.AppSettings[KEY_PROJECT_BLOB_CONNECTION_KEY],
-                ConfigurationManager.AppSettings[KEY_PROJECT_BLOB_CONTAINER],
+                AppSettingsUtil.GetAppSetting(KEY_PROJECT_BLOB_CONNECTION_KEY),
+                AppSettingsUtil.GetAppSetting(KEY_PROJECT_BLOB_CONTAINER),
                 blobName, localPath, label, overwrite);
         }
 
@@ -69,7 +68,7 @@ namespace GenericList.Runtime.Listrante.Util {
                 return true;
             }
 
-            string connectionString = string.IsNullOrEmpty(connectionKey) ? null : ConfigurationManager.AppSettings[connectionKey];
+            string connectionString = string.IsNullOrEmpty(connectionKey) ? null : AppSettingsUtil.GetAppSetting(connectionKey);
             if (string.IsNullOrEmpty(connectionString) || string.IsNullOrEmpty(container)) {
                 logger.Warn(string.Format("{0} download setting is missing. [key={1} container={2}]", label, connectionKey, container));
                 return false;
@@ -89,7 +88,7 @@ namespace GenericList.Runtime.Listrante.Util {
                 return true;
             }
             catch (Exception e) {
-                logger.Warn(string.Format("{0} download failed. [{1}/{2}] {3}", label, container, blobName, e.Message));
+                logger.Warn(string.Format("{0} download failed. [{1}/{2}] {3}", label, container, blobName, e.Message.Split(new[] { '\n' }, 2)[0].Trim()));
                 return false;
             }
             finally {
