@@ -119,6 +119,7 @@ namespace Example {
             CommonData commonData = new CommonData();
             commonData.RepositoryData = data;
             commonData.InputData.ReportOutuptDir = args[4];
+            commonData.InputData.AzReportOutuptDir = new AzureStorageInfo { AzureDirectoryType = AzureDirectoryType.LocalStorage, LocalStorageId = "Reports", RelativePath = args[4] };
             commonData.InputData.PrintInfoList.Add(new PrintInfo { PrintDiv = args.Contains("--pdf") ? PrintDiv.PDF : PrintDiv.EX });
             DataInfo detail = new DataInfo { ReportId = reportId, ReportEvent = repository.ReportEvent.First(e => e.EventId == "DETAIL") };
             commonData.DataObjectContainer.Add(detail, new DataObject(table));

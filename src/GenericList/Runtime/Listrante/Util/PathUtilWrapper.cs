@@ -32,10 +32,10 @@ namespace GenericList.Runtime.Listrante.Util {
         /// </summary>
         /// <param name="localStorageId">ローカルストレージID</param>
         /// <param name="relativePath">ローカルストレージ内の相対パス（null または空の場合はルート）</param>
-        /// <returns>フォルダパス</returns>
+        /// <returns>フォルダパス（無ければ作成する）</returns>
         public static string GetLocalStorageDirPath(string localStorageId, string relativePath) {
             string root = LocalStorage.GetRootPath(localStorageId);
-            return string.IsNullOrEmpty(relativePath) ? root : Path.Combine(root, relativePath);
+            return string.IsNullOrEmpty(relativePath) ? root : Directory.CreateDirectory(Path.Combine(root, relativePath)).FullName;
         }
     }
 }
