@@ -647,8 +647,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             {
                 throw new ListSystemException("E95010", MAX_ROW_INDEX.ToString(), y.ToString());
             }
-            // A null grid raises E95013; an empty list makes Max below throw
-            // InvalidOperationException instead of a coded error.
+            // A null grid raises E95013; an empty list writes nothing.
             if (null == values) {
                 throw new ListSystemException("E95013");
             }
@@ -659,7 +658,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
 
             // Rows may differ in length and null rows count as 0; the widest row sets the column
             // bound.
-            int colCount = values.Max(r => null != r ? r.Count : 0);
+            int colCount = values.Count == 0 ? 0 : values.Max(r => null != r ? r.Count : 0);
             // Same rule for columns: x=250 with 5 columns gives 255 and passes, 6 columns fails
             // with E95014.
             if (MAX_COL_INDEX < (x + colCount)) throw new ListSystemException("E95014");

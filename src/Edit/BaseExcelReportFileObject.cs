@@ -257,10 +257,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                         // When the exact template is absent, any single file with the same base
                         // name and another extension is taken. Directory.GetFiles returns a full
                         // path, and Path.Combine keeps it because it is rooted. Several matches
-                        // are ambiguous and throw E92202. No match keeps the default layout
-                        // folder.
+                        // are ambiguous and throw E92202. No match, or no customer folder at
+                        // all, keeps the default layout folder.
                         string filter = String.Format("{0}.*", fileName);
-                        string[] files = Directory.GetFiles(customLayout, filter);
+                        string[] files = Directory.Exists(customLayout) ? Directory.GetFiles(customLayout, filter) : new string[0];
 
                         if (files.Length == 1)
                         {

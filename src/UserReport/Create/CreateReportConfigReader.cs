@@ -1264,7 +1264,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 if (result && IsCsvColIndexValid(csvColIndex2)) {
 
                     // CSVItemTableの内容を検索
-                    CommonCsv.CsvItemRow aCsvItemRow = RepoData.CsvDic[pCsvId].CsvItem.FirstOrDefault(c => c.ItemId == string.Format("Col_{0}", csvColIndex));
+                    CommonCsv.CsvItemRow aCsvItemRow = RepoData.CsvDic[pCsvId].CsvItem.FirstOrDefault(c => c.ItemId == string.Format("Col_{0}", csvColIndex2));
 
                     // 検索された各項目を挿入
                     CsvItemKey = csvId;
