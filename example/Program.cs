@@ -121,6 +121,10 @@ namespace Example {
             commonData.InputData.ReportOutuptDir = args[4];
             commonData.InputData.AzReportOutuptDir = new AzureStorageInfo { AzureDirectoryType = AzureDirectoryType.LocalStorage, LocalStorageId = "Reports", RelativePath = args[4] };
             commonData.InputData.PrintInfoList.Add(new PrintInfo { PrintDiv = args.Contains("--pdf") ? PrintDiv.PDF : PrintDiv.EX });
+            int passwords = Array.IndexOf(args, "--pdf-passwords");
+            if (passwords > 0) {
+                commonData.InputData.ExPdfInfo = new ExPdfInfo { UserPassword = args[passwords + 1], OwnerPassword = args[passwords + 2] };
+            }
             DataInfo detail = new DataInfo { ReportId = reportId, ReportEvent = repository.ReportEvent.First(e => e.EventId == "DETAIL") };
             commonData.DataObjectContainer.Add(detail, new DataObject(table));
 

@@ -376,10 +376,13 @@ namespace Tests {
         }
 
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void PdfIsWrittenAndTheWorkbookKeptOnlyWithEx(bool withEx) {
+        [InlineData(false, null)]
+        [InlineData(true, "op\"en\\1")]
+        public void PdfIsWrittenAndTheWorkbookKeptOnlyWithEx(bool withEx, string userPassword) {
             CommonData data = NewData(".xlsx");
+            if (userPassword != null) {
+                data.InputData.ExPdfInfo = new ExPdfInfo { UserPassword = userPassword, OwnerPassword = "own456" };
+            }
             data.InputData.PrintInfoList.Clear();
             data.InputData.PrintInfoList.Add(new PrintInfo { PrintDiv = PrintDiv.PDF });
             if (withEx) {
@@ -388,7 +391,9 @@ namespace Tests {
             BaseExcelReportFileObject file = Open(data);
             file.Close();
             Assert.Equal(Path.ChangeExtension(file.FilePath, ".pdf"), file.FilePath2);
-            Assert.StartsWith("%PDF", File.ReadAllText(file.FilePath2).Substring(0, 4));
+            string pdf = File.ReadAllText(file.FilePath2);
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Equal(userPassword != null, pdf.Contains("/Encrypt"));
             Assert.Equal(withEx, File.Exists(file.FilePath));
         }
     }

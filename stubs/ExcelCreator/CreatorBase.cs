@@ -160,7 +160,7 @@ namespace AdvanceSoftware.ExcelCreator {
             Directory.CreateDirectory(dir);
             try {
                 var psi = new ProcessStartInfo("soffice",
-                    string.Format("-env:UserInstallation=file://{0}/profile --headless --convert-to pdf --outdir \"{0}\" \"{1}\"", dir, file)) {
+                    string.Format("-env:UserInstallation=file://{0}/profile --headless --convert-to {2} --outdir \"{0}\" \"{1}\"", dir, file, PdfFilter())) {
                     UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
                 };
                 string output;
@@ -180,6 +180,26 @@ namespace AdvanceSoftware.ExcelCreator {
             } finally {
                 Directory.Delete(dir, true);
             }
+        }
+
+        /// <summary>変換先の指定（パスワードがあれば暗号化・権限制限のフィルタオプションを付け、1 つの引数として引用する）</summary>
+        private string PdfFilter() {
+            var options = new List<string>();
+            if (!string.IsNullOrEmpty(Pdf.UserPassword)) {
+                options.Add("\"EncryptFile\":{\"type\":\"boolean\",\"value\":\"true\"},\"DocumentOpenPassword\":" + JsonString(Pdf.UserPassword));
+            }
+            if (!string.IsNullOrEmpty(Pdf.OwnerPassword)) {
+                options.Add("\"RestrictPermissions\":{\"type\":\"boolean\",\"value\":\"true\"},\"PermissionPassword\":" + JsonString(Pdf.OwnerPassword));
+            }
+            if (options.Count == 0) {
+                return "pdf";
+            }
+            // JSON 内の引用符はすべて \" とする（パスワード中の " と \ は \u 形式にしてあるので、引用符の前に \ は来ない）
+            return "\"pdf:calc_pdf_Export:{" + string.Join(",", options).Replace("\"", "\\\"") + "}\"";
+        }
+
+        private static string JsonString(string value) {
+            return "{\"type\":\"string\",\"value\":\"" + value.Replace("\\", "\\u005c").Replace("\"", "\\u0022") + "\"}";
         }
 
         /// <summary>破棄（開いているブックは保存しない）</summary>

@@ -36,7 +36,7 @@ namespace AdvanceSoftware.ExcelCreator {
     /// <summary>エラーイベントのハンドラ</summary>
     public delegate void CreatorErrorEventHandler(object sender, CreatorErrorEventArgs e);
 
-    /// <summary>PDF 出力オプション（Title, Author, Subject は文書プロパティに書き込む。他は保持のみ）</summary>
+    /// <summary>PDF 出力オプション（Title, Author, Subject は文書プロパティに書き込み、UserPassword, OwnerPassword は PDF 変換で使う。他は保持のみ）</summary>
     public class PdfOptions {
         public string Title { get; set; }
         public string Author { get; set; }
