@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.Exceptions;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using GenericList.Runtime.Reporting.Taltavio.DataExtractor;
+using GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder;
 using NPOI.SS.UserModel;
 using Xunit;
 
@@ -16,6 +18,9 @@ namespace Tests {
         public void PutThenExtract(string name) {
             string path = TestFiles.Book(Path.Combine(TestFiles.NewDir(), name), "Data",
                 new object[] { "Name", "Qty" }, new object[] { "Apple", 3, "=B2*2" });
+            Thread holder = new Thread(() => new ExMutex()); // ends holding the workbook lock: abandoned
+            holder.Start();
+            holder.Join();
             BaseExcelDataExtractor extractor = BaseExcelDataExtractor.Open(path);
             extractor.SetData("B2", 5d);
             extractor.Close(true);

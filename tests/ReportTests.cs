@@ -200,6 +200,17 @@ namespace Tests {
         }
 
         [Fact]
+        public void PageEndGoesBelowTheBandsFromTheirLeftmostColumn() {
+            BaseExcelReportFileObject file = Open(NewData(".xlsx"));
+            ExcelReportBuilder b = Start(file);
+            b.SetActivePosition(2, 3);
+            b.CopyTemplate("DETAILS"); // C4:F4
+            b.AddPageEnd("DETAILS");   // C5:F5
+            ISheet sheet = Finish(b, file).GetSheetAt(0);
+            Assert.Equal("odd|even", Text(sheet, 4, 3) + "|" + Text(sheet, 4, 4));
+        }
+
+        [Fact]
         public void CopyTemplateRestoresValuesAlreadyInTheBand() {
             BaseExcelReportFileObject file = Open(NewData(".xlsx"));
             ExcelReportBuilder b = Start(file);
@@ -311,6 +322,7 @@ namespace Tests {
         [InlineData(null, null, "plain")]
         [InlineData("K1", null, "custom")]
         [InlineData("K2", null, "plain")]          // a key without a customer folder
+        [InlineData("K2", "ja-JP", "plain")]
         [InlineData(null, "ja-JP", "ja")]
         [InlineData(null, "en-US", "en-sub")]      // "<culture>/<name>_<culture>.xlsx"
         [InlineData(null, "", "en-sub")]           // runtime culture when the input gives none

@@ -230,6 +230,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
             ReportRepository.ExcelBasicalRow excelBasicalRow = CommonData.RepositoryData.ReportRepositoryList[0].ExcelBasical[0];
             tempFileName = excelBasicalRow.TemplateFileName;
             string baseDir = Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT);
+            string layoutDir = baseDir;
 
             // お客様関連のテンプレートが存在するか
             if (!string.IsNullOrEmpty(CommonData.InputData.UserCustomizeKey)) {
@@ -291,9 +292,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                     string.IsNullOrEmpty(LbCultureInfo.RuntimeCulture) ? LbCultureInfo.DefaultCulture
                         : LbCultureInfo.RuntimeCulture : CommonData.InputData.ExLayoutCulture;
 
+                // A customer folder without the template falls back to the default layout folder.
                 if (string.IsNullOrEmpty(culture))
                 {
-                    return Path.Combine(baseDir, tempFileName);
+                    return Path.Combine(File.Exists(Path.Combine(baseDir, tempFileName)) ? baseDir : layoutDir, tempFileName);
                 }
                 // The language file is named "<name>_<culture><ext>", for example "Sales.xlsx"
                 // with "ja-JP" gives "Sales_ja-JP.xlsx".
@@ -316,14 +318,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 // The second candidate is a culture subfolder, as in
                 // "<base>/ja-JP/Sales_ja-JP.xlsx". If neither candidate exists, the original
                 // template name is restored so the output extension follows the file really
-                // opened.
+                // opened, in the base folder or else the default layout folder.
                 var langDirPath = EnsureWithinDirectory(baseDir, Path.Combine(Path.Combine(baseDir, culture), removeFilePath));
                 if (File.Exists(langDirPath))
                 {
                     return langDirPath;
                 }
                 tempFileName = excelBasicalRow.TemplateFileName;
-                return Path.Combine(baseDir, tempFileName);
+                return Path.Combine(File.Exists(Path.Combine(baseDir, tempFileName)) ? baseDir : layoutDir, tempFileName);
             }
 
             return Path.Combine(baseDir, tempFileName);

@@ -52,8 +52,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder
             // no other holder of this name remains.
             mutex = new Mutex(false, name, out globalMutexCreated, mutexSecurity);
             // Ownership lasts until disposal; the ReleaseMutex call in UnManagedDispose must run
-            // on the same thread that waited here.
-            mutex.WaitOne();
+            // on the same thread that waited here. A mutex abandoned by a holder that ended
+            // without releasing it is owned here all the same, so the wait goes on as usual.
+            try
+            {
+                mutex.WaitOne();
+            }
+            catch (AbandonedMutexException)
+            {
+            }
 
             logger.Debug("Mutex Started.");
             logger.Debug(string.Format("Mutex name is [{0}].", name));

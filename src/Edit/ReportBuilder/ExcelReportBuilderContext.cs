@@ -121,7 +121,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder
             {
                 SheetIndex = sheetIndex;
                 // Starts the bounds inverted so the first UpdateCellRenge call always replaces
-                // them with real values.
+                // them with real values; the all-event minimum column likewise.
+                MinColIndexOfAllEvent = int.MaxValue;
                 ResetCellRange();
             }
 
