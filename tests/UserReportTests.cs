@@ -146,6 +146,12 @@ namespace Tests {
         }
 
         [Fact]
+        public void CustomizeWriterShowsAnItemWithoutTransferAsHidden() {
+            IWorkbook book = OpenBook(WriteCustomize(Read(CreateConfig(".xlsx", 18, 5, "9")).RepoData, TestFiles.NewDir()));
+            Assert.Equal("|No|DETAILS|AMOUNT|D4", string.Join("|", Enumerable.Range(0, 5).Select(x => book.GetSheetAt(0).GetRow(10).GetCell(x)?.ToString() ?? "")));
+        }
+
+        [Fact]
         public void CustomizeReaderAppliesChangesAndRoundTrips() {
             string config = CreateConfig(".xlsx");
             string path = WriteCustomize(Read(config).RepoData, TestFiles.NewDir());
@@ -277,7 +283,7 @@ namespace Tests {
                 new object[] { null, "No", "PAGE_HEADER", "DETAIL", "PAGE_HEADER_EV" }, // E92223: its event is PAGE
                 new object[] { null, "Maybe", "DETAILS", "DETAIL", "DETAILS_EV" }); // E92219
             Assert.Equal("E92219,E92221,E92218,E92220,E92219,E92219,E92219,E92222,E92223,E92219", Codes(ReadCustomize(data, path)));
-            // Heights left out: a rejected odd range sets the height to 1 (see the reader's comment).
+            // Heights left out.
             Assert.Equal(Regex.Replace(Built.Replace("1,1:4,2 1,1:4,2", "1,1:4,2 2,1:3,3").Replace("NAME CsvColumn True", "NAME CsvColumn False"), " h[0-9]", ""),
                 Regex.Replace(Dump(data), " h-?[0-9]+", ""));
 

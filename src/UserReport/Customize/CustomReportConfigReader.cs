@@ -191,6 +191,9 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                         row.EndRowOdd = endRowOdd;
                         row.StartColumnOdd = startColOdd;
                         row.EndColumnOdd = endColOdd;
+                        // Height comes only from the odd range. For "A3:F5" it is 5 - 3 + 1 = 3.
+                        // If the odd range is rejected, the height is kept.
+                        row.Height = endRowOdd - startRowOdd + 1;
                     }
                 }
 
@@ -211,9 +214,6 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                         row.EndColumnEven = endColEven;
                     }
                 }
-                // Height comes only from the odd range. For "A3:F5" it is 5 - 3 + 1 = 3. If the
-                // odd range was rejected, it becomes -1 - (-1) + 1 = 1.
-                row.Height = endRowOdd - startRowOdd + 1;
             }
 
             logger.Debug("HandleExcelSectionDefinitionSection END");

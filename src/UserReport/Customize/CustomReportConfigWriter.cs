@@ -132,6 +132,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
         {
             int rowCount = 0;
             List<ReportRepository.ExcelReportSectionRow> excelReportSectionList = reportRepository.ExcelReportSection.OrderBy(ers => ers.SortOrder).ToList();
+            // The last item goes into the last section that holds items.
+            int lastItemSectionIndex = excelReportSectionList.FindLastIndex(ers => reportRepository.ExcelReportItem.Any(ri => ri.SectionId == ers.SectionId));
             for (int sectionIndex = 0; sectionIndex < excelReportSectionList.Count; sectionIndex++)
             {
                 ReportRepository.ExcelReportSectionRow excelReportSection = excelReportSectionList[sectionIndex];
@@ -145,15 +147,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                     ReportRepository.DataTransferRow dataTransferRow = reportRepository.DataTransfer.FirstOrDefault(dt => dt.SectionId == excelReportItem.SectionId && dt.ItemId == excelReportItem.ItemId && !string.IsNullOrEmpty(dt.EventId));
 
                     // Only add new row if not the last one
-                    if (itemIndex != excelReportItemList.Count - 1 || sectionIndex != excelReportSectionList.Count - 1)
+                    if (itemIndex != excelReportItemList.Count - 1 || sectionIndex != lastItemSectionIndex)
                     {
                         CopyInsertRow(rowCount);
                         addedRowCount++;
                     }
 
-                    // This assumes every item has a data-transfer row with an event ID; otherwise
-                    // dataTransferRow is null here.
-                    SetCellValue(dataTransferRow.DisplayFlg ? KEYWORD_YES : KEYWORD_NO, 1, rowCount);
+                    // An item without a data-transfer row with an event ID shows nothing, so it is
+                    // written as not displayed.
+                    SetCellValue(dataTransferRow != null && dataTransferRow.DisplayFlg ? KEYWORD_YES : KEYWORD_NO, 1, rowCount);
 
                     SetCellValue(excelReportSection.SectionId, 2, rowCount);
                     SetCellValue(excelReportItem.ItemId, 3, rowCount);
