@@ -15,13 +15,13 @@ namespace GenericList.Runtime.Reporting.Taltavio.Common {
         /// <summary>値</summary>
         public abstract object Value { get; set; }
 
-        /// <summary>書式付き文字列（読み取り専用）</summary>
+        /// <summary>数式文字列（読み取り専用）</summary>
         public abstract string FormulaString { get; }
 
-        /// <summary>改行（true 設定）</summary>
+        /// <summary>改ページ（true 設定）</summary>
         public abstract bool Break { set; }
 
-        /// <summary>書式</summary>
+        /// <summary>数式</summary>
         public abstract string Func { set; }
 
         /// <summary>セル結合（true 設定）</summary>
@@ -34,12 +34,12 @@ namespace GenericList.Runtime.Reporting.Taltavio.Common {
         public abstract double RowHeight { set; }
 
         /// <summary>
-        /// コピペ用クリッボードにコピー
+        /// コピペ用クリップボードにコピー
         /// </summary>
         public abstract void Copy();
 
         /// <summary>
-        /// コピペ用クリッボードから貼り付け
+        /// コピペ用クリップボードから貼り付け
         /// </summary>
         public abstract void Paste();
 

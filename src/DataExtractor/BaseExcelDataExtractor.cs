@@ -38,7 +38,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
         /// <summary>アクティブなシートの位置番号</summary>
         public abstract int ActiveSheetNo { get; set; }
 
-        /// <summary>docment="設定 - 文書プロパティ"に登録されている値をセットする際の値取り方投法</summary>
+        /// <summary>数値セルをExcelデータ抽出時にどの様に出力するかを設定できます。</summary>
         public abstract DoubleCellValueMode DoubleCellValueMode { set; }
 
 

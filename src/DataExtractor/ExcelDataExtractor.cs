@@ -66,7 +66,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             set { Xls.SheetNo = value; }
         }
 
-        /// <summary>docment="設定 - 文書プロパティ"に登録されている値をセットする際の値取り方投法</summary>
+        /// <summary>数値セルをExcelデータ抽出時にどの様に出力するかを設定できます。</summary>
         public override GenericList.Common.Consts.Enums.DoubleCellValueMode DoubleCellValueMode {
             // Ignored on purpose: the legacy format supports only the double-only mode, so
             // whatever is set has no effect.
@@ -669,14 +669,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
                 // so later rows keep their offset.
                 if (null != row) {
                     for (int c = 0; c < row.Count; c++) {
-                        int destSx = x + c;
-                        int destSy = y + r;
+                        int xPos = x + c;
+                        int yPos = y + r;
 
                         var cell = row[c];
                         // A null element leaves the cell as it was; DBNull writes an empty string,
                         // which overwrites it.
                         if (null != cell) {
-                            Xls.Pos(destSx, destSy).Value = cell == DBNull.Value ? "" : cell;
+                            Xls.Pos(xPos, yPos).Value = cell == DBNull.Value ? "" : cell;
                         }
                     }
                 }
@@ -728,10 +728,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
 
             // The row after the block: sy=65530 with 5 rows gives 65535 and passes, 6 rows gives
             // 65536 and raises E95012.
-            int cords = sy + deleteCount;
+            int ey = sy + deleteCount;
 
             //行範囲超過
-            if (MAX_ROW_INDEX < cords)
+            if (MAX_ROW_INDEX < ey)
             {
                 throw new ListSystemException("E95012");
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
@@ -161,7 +160,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             // A negative return means the book did not open; the library's error number and
             // message are passed on with E95001.
             if (openRetCode < 0) {
-                throw new ListSystemException("E95001", new string[] { xlsx.ErrorNo.ToString(), xlsx.ErrorMessage }); // ExcelerCreatorの実行時エラー
+                throw new ListSystemException("E95001", new string[] { xlsx.ErrorNo.ToString(), xlsx.ErrorMessage }); // ExcelCreatorの実行時エラー
             }
         }
 
@@ -173,7 +172,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
         private void Xlsx_Error(object sender, CreatorErrorEventArgs e) {
             // The sender is cast to XlsxCreator to read its current message, so this handler must
             // only be attached to XlsxCreator instances.
-            throw new ListSystemException("E95002", new string[] { e.ErrorNo.ToString(), ((XlsxCreator)sender).ErrorMessage }); // ExcelerCreatorの実行時エラー
+            throw new ListSystemException("E95002", new string[] { e.ErrorNo.ToString(), ((XlsxCreator)sender).ErrorMessage }); // ExcelCreatorの実行時エラー
         }
 
         /// <summary>
@@ -420,17 +419,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             //------------------------------//
             // レコード挿入
             //------------------------------//
-            for (int colNO = 0; colNO < rowCount; colNO++) {
-                // Here colNO counts rows and rowNo counts columns; x moves across the columns and
-                // y moves down the rows.
+            for (int rowNo = 0; rowNo < rowCount; rowNo++) {
                 DataRow row = retTbl.NewRow();
-                for (int rowNo = 0; rowNo < columnCount; rowNo++) {
-                    int x = sx + rowNo;
-                    int y = sy + colNO;
+                for (int colNo = 0; colNo < columnCount; colNo++) {
+                    int x = sx + colNo;
+                    int y = sy + rowNo;
 
                     // Every cell is read from the library one at a time, so a large range means
                     // one library call per cell.
-                    row[rowNo] = func(Xlsx.Pos(x, y));
+                    row[colNo] = func(Xlsx.Pos(x, y));
                 }
                 retTbl.Rows.Add(row);
             }
@@ -560,8 +557,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             //------------------------------//
             for (int rowNo = 0; rowNo < rowCount; rowNo++) {
                 List<T> row = new List<T>();
-                for (int colNO = 0; colNO < columnCount; colNO++) {
-                    int x = sx + colNO;
+                for (int colNo = 0; colNo < columnCount; colNo++) {
+                    int x = sx + colNo;
                     int y = sy + rowNo;
 
                     row.Add(func(Xlsx.Pos(x, y)));
@@ -720,15 +717,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
 
 
             //------------------------------//
-            for (int height = 0; height < values.Count; height++) {
-                List<object> row = values[height];
+            for (int r = 0; r < values.Count; r++) {
+                List<object> row = values[r];
                 // A null row is skipped, but it still takes up its row, so the rows below it keep
                 // their positions.
                 if (row != null) {
-                    for (int width = 0; width < row.Count; width++) {
-                        int xPos = x + width;
-                        int yPos = y + height;
-                        object cell = row[width];
+                    for (int c = 0; c < row.Count; c++) {
+                        int xPos = x + c;
+                        int yPos = y + r;
+                        object cell = row[c];
                         // A null item leaves the existing cell unchanged, while DBNull writes an
                         // empty string over it.
                         if (cell != null) {
@@ -950,10 +947,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.DataExtractor {
             // Xlsx
             //------------------------------//
             try {
-                // The object is disposed through Component, and the field is set to null only
-                // after Dispose returns, so later calls through Xlsx throw E95000.
+                // The field is set to null only after Dispose returns, so later calls through
+                // Xlsx throw E95000.
                 if (xlsx != null) {
-                    ((Component)xlsx).Dispose();
+                    xlsx.Dispose();
                     xlsx = null;
                 }
             } catch (Exception ex) {
