@@ -126,7 +126,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
 
         private string GetOutputExcelFileName(string tempFileName)
         {
-            FileInfo tempWordFileInfo = new FileInfo(tempFileName);
+            FileInfo tempFileInfo = new FileInfo(tempFileName);
             string outputFileName;
             if (string.IsNullOrEmpty(CommonData.InputData.ReportFileName))
             {
@@ -137,14 +137,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 outputFileName
                     = CommonData.InputData.RequestId
                     + reportId
-                    + tempWordFileInfo.Extension;
+                    + tempFileInfo.Extension;
 
             }
             else
             {
                 outputFileName
                     = CommonData.InputData.ReportFileName
-                    + tempWordFileInfo.Extension;
+                    + tempFileInfo.Extension;
             }
 
             // The composed name must be a bare file name. Invalid characters, any directory part,
@@ -285,7 +285,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
             if (CommonData.InputData.UseEachLangExLayout)
             {
                 var fileInfo = new FileInfo(tempFileName);
-                var changeFileName = fileInfo.Name.Replace(fileInfo.Extension, string.Empty);
+                var fileNameWithoutExtension = fileInfo.Name.Replace(fileInfo.Extension, string.Empty);
                 // Culture precedence is the explicit ExLayoutCulture, then the runtime culture,
                 // then the default culture. If all are empty the unsuffixed template is used.
                 var culture = string.IsNullOrEmpty(CommonData.InputData.ExLayoutCulture) ?
@@ -299,17 +299,17 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 }
                 // The language file is named "<name>_<culture><ext>", for example "Sales.xlsx"
                 // with "ja-JP" gives "Sales_ja-JP.xlsx".
-                var removeFilePath = String.Format("{0}_{1}{2}", changeFileName, culture, fileInfo.Extension);
-                tempFileName = removeFilePath;
+                var langFileName = String.Format("{0}_{1}{2}", fileNameWithoutExtension, culture, fileInfo.Extension);
+                tempFileName = langFileName;
 
                 // On Azure the language path is returned without an existence check, because the
                 // template is only downloaded from blob storage in Open.
                 if (AppSettingsUtil.IsAzurePlatfrom())
                 {
-                    return EnsureWithinDirectory(baseDir, Path.Combine(baseDir, removeFilePath));
+                    return EnsureWithinDirectory(baseDir, Path.Combine(baseDir, langFileName));
                 }
 
-                var path = EnsureWithinDirectory(baseDir, Path.Combine(baseDir, removeFilePath));
+                var path = EnsureWithinDirectory(baseDir, Path.Combine(baseDir, langFileName));
                 if (File.Exists(path))
                 {
                     return path;
@@ -319,7 +319,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 // "<base>/ja-JP/Sales_ja-JP.xlsx". If neither candidate exists, the original
                 // template name is restored so the output extension follows the file really
                 // opened, in the base folder or else the default layout folder.
-                var langDirPath = EnsureWithinDirectory(baseDir, Path.Combine(Path.Combine(baseDir, culture), removeFilePath));
+                var langDirPath = EnsureWithinDirectory(baseDir, Path.Combine(Path.Combine(baseDir, culture), langFileName));
                 if (File.Exists(langDirPath))
                 {
                     return langDirPath;

@@ -263,12 +263,11 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
         private void SetPdfOption()
         {
             // バージョン
-            Assembly thisAssembly = System.Reflection.Assembly.GetAssembly(this.GetType());
-            Version ver = thisAssembly.GetName().Version;
+            Version ver = Assembly.GetAssembly(this.GetType()).GetName().Version;
             string productVer = string.Format("{0}.{1}", ver.Major, ver.Minor);
 
             // デフォルト値の設定
-            string producterPrefix = string.Format("{0} {1}", "INTARFRM List(Batch)EX", productVer);
+            string defaultProducer = string.Format("{0} {1}", "INTARFRM List(Batch)EX", productVer);
             // Assumes at least one repository entry with at least one basic record; otherwise an
             // index exception is thrown.
             string title = base.CommonData.RepositoryData.ReportRepositoryList[0].Basical[0].ReportId;
@@ -281,7 +280,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 this.creator.Pdf.Author = null;
                 this.creator.Pdf.Subject = null;
                 this.creator.Pdf.Application = null;
-                this.creator.Pdf.Producer = producterPrefix;
+                this.creator.Pdf.Producer = defaultProducer;
             }
             else
             {
@@ -293,7 +292,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 this.creator.Pdf.Author = pdfInfo.Author;
                 this.creator.Pdf.Subject = pdfInfo.Subject;
                 this.creator.Pdf.Application = pdfInfo.Application;
-                this.creator.Pdf.Producer = pdfInfo.Producer == null ? producterPrefix : pdfInfo.Producer;
+                this.creator.Pdf.Producer = pdfInfo.Producer == null ? defaultProducer : pdfInfo.Producer;
 
                 // Options with no value keep whatever the creator already holds.
                 if (pdfInfo.ApplyPrintArea.HasValue)
@@ -462,14 +461,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 set
                 {
                     // Zero for both spans means a single cell, e.g. column 2 to 2 and row 4 to 4.
-                    int widthPosition = this.ex - this.sx;
-                    int heightPosition = this.ey - this.sy;
+                    int widthSpan = this.ex - this.sx;
+                    int heightSpan = this.ey - this.sy;
                     // Only true has an effect here; false never clears an existing merge, unlike
                     // the new format.
                     if (value)
                     {
                         // 結合サイズが1の場合は結合しない
-                        if (widthPosition != 0 || heightPosition != 0)
+                        if (widthSpan != 0 || heightSpan != 0)
                         {
                             this.cell.Attr.MergeCells = value;
                         }

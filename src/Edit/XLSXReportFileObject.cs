@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Drawing;
 using GenericList.Common.Configuration.Server;
 using GenericList.Common.Consts.Enums;
+using GenericList.Common.Util;
 using AdvanceSoftware.ExcelCreator.Xlsx;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using GenericList.Runtime.Listrante.Exceptions;
@@ -185,7 +186,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
         public override int SupportedMaxColumnCount
         {
             // The new format allows columns only up to this count.
-            get { return 16384; }
+            get { return ExcelUtil.EXCEL_MAX_COLUMN; }
         }
 
         /// <summary>
@@ -325,12 +326,11 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
         private void SetPdfOption()
         {
             // バージョン
-            Assembly thisAssembly = System.Reflection.Assembly.GetAssembly(this.GetType());
-            Version ver = thisAssembly.GetName().Version;
+            Version ver = Assembly.GetAssembly(this.GetType()).GetName().Version;
             string productVer = string.Format("{0}.{1}", ver.Major, ver.Minor);
 
             // デフォルト値の設定
-            string producterPrefix = string.Format("{0} {1}", "INTARFRM List(Batch)EX", productVer);
+            string defaultProducer = string.Format("{0} {1}", "INTARFRM List(Batch)EX", productVer);
             // Assumes at least one repository entry with at least one basic record; otherwise an
             // index exception is thrown.
             string title = base.CommonData.RepositoryData.ReportRepositoryList[0].Basical[0].ReportId;
@@ -341,7 +341,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 this.creator.Pdf.Author = null;
                 this.creator.Pdf.Subject = null;
                 this.creator.Pdf.Application = null;
-                this.creator.Pdf.Producer = producterPrefix;
+                this.creator.Pdf.Producer = defaultProducer;
             }
             else
             {
@@ -352,7 +352,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
                 this.creator.Pdf.Author = pdfInfo.Author;
                 this.creator.Pdf.Subject = pdfInfo.Subject;
                 this.creator.Pdf.Application = pdfInfo.Application;
-                this.creator.Pdf.Producer = pdfInfo.Producer == null ? producterPrefix : pdfInfo.Producer;
+                this.creator.Pdf.Producer = pdfInfo.Producer == null ? defaultProducer : pdfInfo.Producer;
 
                 if (pdfInfo.ApplyPrintArea.HasValue)
                 {
@@ -548,13 +548,13 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit
             {
                 set
                 {
-                    int widthPosition = this.ex - this.sx;
+                    int widthSpan = this.ex - this.sx;
                     // Unlike the old format, false is also passed through here, so an existing
                     // multi-cell merge can be removed.
-                    int heightPosition = this.ey - this.sy;
+                    int heightSpan = this.ey - this.sy;
 
                     // 結合サイズが1の場合は結合しない
-                    if (widthPosition != 0 || heightPosition != 0)
+                    if (widthSpan != 0 || heightSpan != 0)
                     {
                         this.cell.Attr.MergeCells = value;
                     }

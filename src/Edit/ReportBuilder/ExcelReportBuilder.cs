@@ -188,11 +188,11 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 		public override void AddNewRow(string sectionId, bool isFw = true) {
 			logger.Debug("AddNewRow Started.");
 
-			int scale = ExContext.RowIndex;
+			int prevRowIndex = ExContext.RowIndex;
 			// The row moves down by the previous band's height before the copy. For example, row
 			// 10 with a 3-row band gives 13.
 			ExContext.RowIndex += ExContext.PrevHeight;
-			logger.DebugFormat("Move Row Index. [{0}] -> [{1}]", scale, ExContext.RowIndex);
+			logger.DebugFormat("Move Row Index. [{0}] -> [{1}]", prevRowIndex, ExContext.RowIndex);
 
 			this.CopyTemplate(sectionId, isFw: isFw);
 
@@ -219,10 +219,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 		public override void AddNewColumn(string sectionId, bool isFw = true) {
 			logger.Debug("AddNewColumn Started.");
 
-			int scale = ExContext.ColumnIndex;
+			int prevColumnIndex = ExContext.ColumnIndex;
 			// The column moves right by the previous band's width before the copy.
 			ExContext.ColumnIndex += ExContext.PrevWidth;
-			logger.DebugFormat("Move Column Index. [{0}] -> [{1}]", scale, ExContext.ColumnIndex);
+			logger.DebugFormat("Move Column Index. [{0}] -> [{1}]", prevColumnIndex, ExContext.ColumnIndex);
 
 			this.CopyTemplate(sectionId, isFw: isFw);
 
@@ -369,7 +369,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			}
 			#endregion
 
-			UpdateEventCellRenge(currPastePos.StartColumn, currPastePos.StartRow, currPastePos.EndColumn, currPastePos.EndRow);
+			UpdateEventCellRange(currPastePos.StartColumn, currPastePos.StartRow, currPastePos.EndColumn, currPastePos.EndRow);
 
 			//コピーした帯範囲内にあるセルを退避
 			object[][] escapedValues = null;
@@ -597,35 +597,34 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			string tmpDir = null;
 			string imageFilePath = null;
 			if (AppSettingsUtil.IsAzurePlatfrom()) {
-				AzureStorageInfo input = null;
+				AzureStorageInfo imageDir = null;
 				// 合成帯定義情報から取得する場合
 				if (CommonData.InputData.AzImageDir != null) {
-					input = CommonData.InputData.AzImageDir;
+					imageDir = CommonData.InputData.AzImageDir;
 				}
 				// 小、中、大DBから取得する場合
 				else {
-					input = new AzureStorageInfo();
-					var output = ServerLibAzureConfig.Common.ImageDir;
-					input.AzureDirectoryType = output.DirectoryType;
-					input.BlobConnectionKey = output.BlobConnectionKey;
-					input.BlobContainer = output.BlobContainer;
-					input.LocalStorageId = output.LocalStorageId;
-					input.RelativePath = output.RelativePath;
+					imageDir = new AzureStorageInfo();
+					var configImageDir = ServerLibAzureConfig.Common.ImageDir;
+					imageDir.AzureDirectoryType = configImageDir.DirectoryType;
+					imageDir.BlobConnectionKey = configImageDir.BlobConnectionKey;
+					imageDir.BlobContainer = configImageDir.BlobContainer;
+					imageDir.LocalStorageId = configImageDir.LocalStorageId;
+					imageDir.RelativePath = configImageDir.RelativePath;
 				}
 
-				switch (input.AzureDirectoryType) {
+				switch (imageDir.AzureDirectoryType) {
 					case AzureDirectoryType.LocalStorage:
 						tmpDir =
-							String.IsNullOrEmpty(input.RelativePath) ?
-							PathUtilWrapper.GetLocalStorageDirPath(input.LocalStorageId, null) :
-							PathUtilWrapper.GetLocalStorageDirPath(input.LocalStorageId, input.RelativePath);
+							String.IsNullOrEmpty(imageDir.RelativePath) ?
+							PathUtilWrapper.GetLocalStorageDirPath(imageDir.LocalStorageId, null) :
+							PathUtilWrapper.GetLocalStorageDirPath(imageDir.LocalStorageId, imageDir.RelativePath);
 						imageFilePath = Path.Combine(tmpDir, fileName);
 						break;
 					case AzureDirectoryType.Blob:
 						// 一時領域にダウンロード済みかを確認し、
 						// ダウンロードしていない場合は取得処理を実施する。
 						tmpDir = PathUtilWrapper.GetTemporaryDir();
-						BaseExcelReportFileObject creator = (BaseExcelReportFileObject)this.fileObject;
 						// Each blob is downloaded once per file object under a GUID name. Later
 						// uses of the same file name reuse that copy.
 						if (creator.AzImageFileDict.Keys.Contains(fileName)) {
@@ -636,7 +635,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 								String.Concat(System.Guid.NewGuid().ToString(), new FileInfo(fileName).Extension);
 							imageFilePath = Path.Combine(tmpDir, randomFileName);
 							if (FileUtilWrapper.DownloadBlob(
-								input.BlobConnectionKey, input.BlobContainer, fileName, imageFilePath, Word.Image + Word.File, true) == false) {
+								imageDir.BlobConnectionKey, imageDir.BlobContainer, fileName, imageFilePath, Word.Image + Word.File, true) == false) {
 								// A failed download skips the image silently, without raising an
 								// error.
 								return;
@@ -826,7 +825,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 
 			int currentActiveIndex = creator.ActiveSheet;
 			bool activeFlg =
-				sourceIndex == currentActiveIndex ? true : false;
+				sourceIndex == currentActiveIndex;
 
 			creator.SheetNo = sourceIndex;
 			// The source is renamed to a 31-character '#'-padded name so the copy can take the
@@ -975,7 +974,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			ExContext.PrevWidth = 0;
 		}
 
-		private void UpdateEventCellRenge(int sCol, int sRow, int eCol, int eRow) {
+		private void UpdateEventCellRange(int sCol, int sRow, int eCol, int eRow) {
 			// Page events do not widen the recorded area, so page bands never move the detail
 			// start position.
 			if (ExContext.IsPageEvent) {
@@ -990,7 +989,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 
 					ExContext.EventCellRangeList.Add(eventCellRange);
 				}
-				eventCellRange.UpdateCellRenge(sCol, sRow, eCol, eRow);
+				eventCellRange.UpdateCellRange(sCol, sRow, eCol, eRow);
 			}
 		}
 
@@ -1008,15 +1007,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			if (!ReportRepository.ExcelBasical[0].PrePrintFlg) {
 				foreach (var si in ExContext.PrintSheetIndexList) {
 					creator.SheetNo = si;
-					var currPastePos = GetAllTemplateRange(true);
-					this.ClearAllTemplateRange(currPastePos, true);
+					var escapedTemplateRange = GetAllTemplateRange(true);
+					this.ClearAllTemplateRange(escapedTemplateRange, true);
 				}
 			}
 
 			//テンプレートシートの削除
 			string escapedTempSheetName = GetEscapedTempSheetName(ReportRepository.ExcelBasical[0].TemplateSheet);
-			int path = creator.SheetNo2(escapedTempSheetName);
-			creator.DeleteSheet(path, 1);
+			int escapedTempSheetIndex = creator.SheetNo2(escapedTempSheetName);
+			creator.DeleteSheet(escapedTempSheetIndex, 1);
 		}
 		/// <summary>
 		/// ページ（シート）の存在チェック
@@ -1059,7 +1058,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			}
 			ExContext.InitDetailProperties();
 
-			var currPasteRange = this.GetAllTemplateRange();
+			var allTemplateRange = this.GetAllTemplateRange();
 
 			// On the very first page the template sheet becomes the first print sheet. Its bands
 			// are backed up below EscapeRowPosition and the data area is cleared.
@@ -1071,8 +1070,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 				ExContext.templateSheetInfo.OriginalSheetName = tempSheetName;
 				ExContext.templateSheetInfo.CurrentSheetName = tempSheetName;
 				if (!ReportRepository.ExcelBasical[0].PrePrintFlg) {
-					this.EscapeAllTemplateRange(currPasteRange);
-					this.ClearDataRange(currPasteRange);
+					this.EscapeAllTemplateRange(allTemplateRange);
+					this.ClearDataRange(allTemplateRange);
 				}
 				// A copy of the prepared template sheet is added at the end under the '@'-padded
 				// name. Pages after the first copy from it, and Terminate deletes it.
@@ -1256,19 +1255,19 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 				//初回のみ実行
 				//レイアウトのページ帯の範囲のセッティング
 				this.sectionTmplRngList = new List<SectionTemplateRange>();
-				SectionTemplateRange temp;
+				SectionTemplateRange sectionRange;
 				//レイアウト制御の帯ごとにループ
 				foreach (var section in ReportRepository.ExcelReportSection) {
-					temp = new SectionTemplateRange(escapedRow);
+					sectionRange = new SectionTemplateRange(escapedRow);
 
-					temp.SectionId = section.SectionId;
+					sectionRange.SectionId = section.SectionId;
 					// Repository coordinates are 1-based and are converted to 0-based here. For
 					// example, column 3 becomes index 2.
-					temp.Odd = new TemplateRange(section.Height, section.StartColumnOdd - 1, section.StartRowOdd - 1, section.EndColumnOdd - 1, section.EndRowOdd - 1);
-					temp.Even = new TemplateRange(section.Height, section.StartColumnEven - 1, section.StartRowEven - 1, section.EndColumnEven - 1, section.EndRowEven - 1);
-					logger.Debug(temp.ToString());
+					sectionRange.Odd = new TemplateRange(section.Height, section.StartColumnOdd - 1, section.StartRowOdd - 1, section.EndColumnOdd - 1, section.EndRowOdd - 1);
+					sectionRange.Even = new TemplateRange(section.Height, section.StartColumnEven - 1, section.StartRowEven - 1, section.EndColumnEven - 1, section.EndRowEven - 1);
+					logger.Debug(sectionRange.ToString());
 					//新規追加
-					this.sectionTmplRngList.Add(temp);
+					this.sectionTmplRngList.Add(sectionRange);
 				}
 			}
 			//全帯を包含する範囲
@@ -1344,7 +1343,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 			object buf;
 			// Float values are written as decimal. NaN or out-of-range floats fail the conversion
 			// and are written unchanged after a warning.
-			if (value is float || value is Single) {
+			if (value is float) {
 				try {
 					buf = Convert.ToDecimal(value);
 				} catch (OverflowException oe) {
@@ -1455,7 +1454,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder {
 					// Each digit is reduced by one because A stands for 1, not 0. The loop stops
 					// when the quotient reaches 0 or goes below it.
 					var q = Decimal.Truncate(temp / EXCEL_COL_STR.Length) - 1;
-					remain = temp % 26;
+					remain = temp % EXCEL_COL_STR.Length;
 					if (q == 0) {
 						list.Add(EXCEL_COL_STR[Convert.ToInt32(remain)].ToString());
 						list.Add(EXCEL_COL_STR[Convert.ToInt32(q)].ToString());

@@ -120,7 +120,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder
             public Position(int sheetIndex)
             {
                 SheetIndex = sheetIndex;
-                // Starts the bounds inverted so the first UpdateCellRenge call always replaces
+                // Starts the bounds inverted so the first UpdateCellRange call always replaces
                 // them with real values; the all-event minimum column likewise.
                 MinColIndexOfAllEvent = int.MaxValue;
                 ResetCellRange();
@@ -133,7 +133,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.Edit.ReportBuilder
             /// <param name="sRow">開始行</param>
             /// <param name="eCol">終了列</param>
             /// <param name="eRow">終了行</param>
-            public void UpdateCellRenge(int sCol, int sRow, int eCol, int eRow)
+            public void UpdateCellRange(int sCol, int sRow, int eCol, int eRow)
             {
                 // Each bound only widens, so the range grows to cover every cell passed in, in any
                 // order.
