@@ -196,11 +196,11 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport
 
             // The file name is derived from the report id, e.g. id 12 gives "12_Config.xlsx" in
             // OutputDir.
-            string msg = string.Format("{0}_Config.xlsx", this.UserReportInfo.ReportId);
+            string fileName = string.Format("{0}_Config.xlsx", this.UserReportInfo.ReportId);
 
             string outputPath = Path.Combine(
                     this.UserReportInfo.OutputDir,
-                    msg);
+                    fileName);
             string serverPath = Path.Combine(
                     ProjectConfigManager.ProjectPath,
                     PJPath.PROJECT_SERVER_USER_REPORT_TEMPLATE);

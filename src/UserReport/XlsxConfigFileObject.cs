@@ -5,6 +5,7 @@ using AdvanceSoftware.ExcelCreator;
 using AdvanceSoftware.ExcelCreator.Xlsx;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.Exceptions;
+using GenericList.Common.Util;
 using GenericList.Runtime.Reporting.Taltavio.Common;
 using GenericList.Runtime.Listrante.Exceptions;
 using ScaleMode = GenericList.Runtime.Reporting.Taltavio.Common.ScaleMode;
@@ -153,7 +154,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport
 		public override int SupportedMaxColumnCount
 		{
 			// The newer format holds up to 16384 columns (XFD).
-			get { return 16384; }
+			get { return ExcelUtil.EXCEL_MAX_COLUMN; }
 		}
 
 		/// <summary>

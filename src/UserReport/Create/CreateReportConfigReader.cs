@@ -71,7 +71,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         /// <summary>CSV定義ID</summary>
         private string csvId;
 
-        /// <summary>ログ出力カラム個数</summary>
+        /// <summary>CSVカラム個数</summary>
         private int csvColCount;
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
             for (int rowNo = 0; rowNo < maxArea.Y + 1; rowNo++) {
 
                 // 現在のコンフィグ定義セクションを取得
-                GetCurrentConfigSection(ReadValue(0, rowNo));
+                UpdateCurrentConfigSection(ReadValue(0, rowNo));
 
                 // 基本情報セクションのチェックと情報作成
                 if (this.currentConfigSection == ConfigSection.BasicInfo) {
@@ -472,8 +472,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                     // and the default false is kept.
                     if (intValue == 0 || intValue == 1) {
                         // 入力値0を「true」、1を「false」として取得する。
-                        int result = intValue == 0 ? 1 : 0;
-                        bool headerFlg = result != 0;
+                        bool headerFlg = intValue == 0;
                         CommonCsv commonCsv = GetCommonCsv(csvId);
                         commonCsv.Csv[0].CaptionRow = headerFlg;
                     } else {
@@ -619,15 +618,15 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 string[] breakItems = breakItemsCsvColumnNo.Split(',');
                 foreach (string item in breakItems) {
 
-                    int id = 0;
+                    int csvColNo = 0;
                     // 取得できない場合はエラー
-                    if (int.TryParse(item, out id)) {
+                    if (int.TryParse(item, out csvColNo)) {
 
                         // 取得されたインデックスがCSVのカラム数を超える場合はエラー
-                        if (IsCsvColIndexValid(id)) {
+                        if (IsCsvColIndexValid(csvColNo)) {
 
                             // 正常の場合のみEventBreakItemテーブル生成
-                            AddEventBreakItemRow(reportRepository, reportId, sectionId, id);
+                            AddEventBreakItemRow(reportRepository, reportId, sectionId, csvColNo);
                         } else {
                             // エラーメッセージ「E92219」レポート作成設定ファイルの「項目名」の「列数」列「行数」行目の入力エラーです。
                             ErrorList.Add(MessageManager.GetMessage("E92219", Word.BreakItemsCsvColumnNo, "5", Convert.ToString(rowNo)));
@@ -746,7 +745,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 if (Enum.IsDefined(typeof(TransferType), iTransferType)) {
 
                     // コンフィグで入力可能な転送タイプ
-                    TransferType transferType = (TransferType)Convert.ToInt32(dataTransferType);
+                    TransferType transferType = (TransferType)iTransferType;
 
                     // 入力値チェック
                     // ・パラメータの場合
@@ -801,7 +800,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         /// 現在のコンフィグ定義セクションを取得します.
         /// </summary>
         /// <param name="sectionName">コンフィグ定義セクション名</param>
-        private void GetCurrentConfigSection(string sectionName) {
+        private void UpdateCurrentConfigSection(string sectionName) {
             // Headings must match exactly. Other values leave the current section unchanged, and
             // there is no return to an earlier section except through its own heading.
             if (sectionName == Word.BasicInformation) {
@@ -919,16 +918,16 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         private void AddExcelReportEventRow(ReportRepository reportRepository, string pReportId, string detailStartPos) {
             // Both outputs are overwritten by ConvertToCellIndex. The -1 values only apply if it
             // does not assign them.
-            int X = -1;
-            int Y = -1;
-            ExcelUtil.ConvertToCellIndex(detailStartPos, out X, out Y, false);
+            int col = -1;
+            int row = -1;
+            ExcelUtil.ConvertToCellIndex(detailStartPos, out col, out row, false);
 
             reportRepository.ExcelReportEvent.AddExcelReportEventRow(
                 pReportId,                                                             // ReportId
                 EVENT_ID_DETAIL,                                                       // EventId
                 DetailStartPosType.CellPosition,                                       // DetailStartPosType
-                Y - 1,                                                                 // DetailStartPos_RowIndex
-                X - 1,                                                                 // DetailStartPos_ColumnIndex
+                row - 1,                                                               // DetailStartPos_RowIndex
+                col - 1,                                                               // DetailStartPos_ColumnIndex
                 Word.UserReportRemark,                                                 // Remark
                 reportRepository.ExcelReportEvent.Count() + 1
             );
@@ -1045,14 +1044,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         /// <param name="csvColIndex">対象CSV列番号</param>
         private void AddEventBreakItemRow(ReportRepository reportRepository, string pReportId, string sectionId, int csvColIndex) {
             // イベントID
-            string eventID = (sectionId == SECTION_ID_PAGE_HEADER || sectionId == SECTION_ID_PAGE_FOOTER) ? EVENT_ID_PAGE : EVENT_ID_DETAIL;
+            string eventId = (sectionId == SECTION_ID_PAGE_HEADER || sectionId == SECTION_ID_PAGE_FOOTER) ? EVENT_ID_PAGE : EVENT_ID_DETAIL;
             // EVENT_ID_PAGE の場合、EventShortNameは PAGEの系列を識別できない( PAGE_HEADER/PAGE_FOOTERが同じ名前になる )ため、文字で識別できるようにしています
             string eventShortName = String.Format("{0}_EV", sectionId);
             // ヘッダー行文字列と検索
             CommonCsv.CsvItemRow aCsvItemRow = base.RepoData.CsvDic[csvId].CsvItem.SingleOrDefault(c => c.ItemId == string.Format("Col_{0}", csvColIndex));
             // The caller has checked that the column is within 1 to csvColCount, so the item row
             // is expected to exist.
-            reportRepository.EventBreakItem.AddEventBreakItemRow(pReportId, eventID, eventShortName, aCsvItemRow.CsvItemKey, aCsvItemRow.ItemId, Word.UserReportRemark, reportRepository.EventBreakItem.Count() + 1);
+            reportRepository.EventBreakItem.AddEventBreakItemRow(pReportId, eventId, eventShortName, aCsvItemRow.CsvItemKey, aCsvItemRow.ItemId, Word.UserReportRemark, reportRepository.EventBreakItem.Count() + 1);
         }
 
         /// <summary>
@@ -1169,14 +1168,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
 
             // SingleOrDefault throws InvalidOperationException if two section rows share the same
             // ID.
-            ReportRepository.ExcelReportSectionRow excelReportSectionOdd =
+            ReportRepository.ExcelReportSectionRow excelReportSection =
                     reportRepository.ExcelReportSection.SingleOrDefault(s => s.SectionId == sectionId);  // SectionId よりデータベースを検索
             // With no ExcelReportSection for the section, both offsets stay 0.
             int relativeRowLocation = 0;
             int relativeColLocation = 0;
 
             // ExcelReportSection から位置関係値算出
-            if (excelReportSectionOdd != null) {
+            if (excelReportSection != null) {
 
                 // 絶対位置 ( セル位置行/列 )
                 int rowIndex = -1;
@@ -1184,8 +1183,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 ExcelUtil.ConvertToCellIndex(cellPosition, out colIndex, out rowIndex, false);
 
                 // 相対位置 ( 絶対位置 - 対象範囲表記 ( 開始行/列 ) )
-                relativeRowLocation = rowIndex - excelReportSectionOdd.StartRowOdd;
-                relativeColLocation = colIndex - excelReportSectionOdd.StartColumnOdd;
+                relativeRowLocation = rowIndex - excelReportSection.StartRowOdd;
+                relativeColLocation = colIndex - excelReportSection.StartColumnOdd;
             }
 
             // ExcelReportItem テーブル作成
@@ -1210,7 +1209,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         /// <param name="csvColIndex">対象CSV列番号</param>
         private void AddEventSummaryItemRow(ReportRepository reportRepository, string pReportId, string sectionId, string csvColIndex) {
             // イベントID
-            string eventID = (sectionId == SECTION_ID_PAGE_HEADER || sectionId == SECTION_ID_PAGE_FOOTER) ? EVENT_ID_PAGE : EVENT_ID_DETAIL;
+            string eventId = (sectionId == SECTION_ID_PAGE_HEADER || sectionId == SECTION_ID_PAGE_FOOTER) ? EVENT_ID_PAGE : EVENT_ID_DETAIL;
             // EVENT_ID_PAGE の場合、EventShortNameは PAGEの系列を識別できない( PAGE_HEADER/PAGE_FOOTERが同じ名前になる )ため、文字で識別できるようにしています
             string eventShortName = String.Format("{0}_EV", sectionId);
             // ヘッダー行文字列と検索
@@ -1218,7 +1217,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
 
             // 項目が存在する場合にSummaryItemへ追記を行う
             if (aCsvItemRow != null) {
-                reportRepository.EventSummaryItem.AddEventSummaryItemRow(pReportId, eventID, eventShortName, aCsvItemRow.CsvItemKey, aCsvItemRow.ItemId, false, Word.UserReportRemark, reportRepository.EventSummaryItem.Count() + 1);
+                reportRepository.EventSummaryItem.AddEventSummaryItemRow(pReportId, eventId, eventShortName, aCsvItemRow.CsvItemKey, aCsvItemRow.ItemId, false, Word.UserReportRemark, reportRepository.EventSummaryItem.Count() + 1);
             }
         }
 
@@ -1246,7 +1245,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
             // EVENT_ID_PAGE の場合、EventShortNameは PAGEの系列を識別できない( PAGE_HEADER/PAGE_FOOTERが同じ名前になる )ため、文字で識別できるようにしています
             string eventShortName = String.Format("{0}_EV", sectionId);
 
-            string CsvItemKey = string.Empty;
+            string csvItemKey = string.Empty;
             string csvItemId = string.Empty;
             string webURL = string.Empty;
 
@@ -1255,19 +1254,17 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
             if (transferType == TransferType.CsvColumn || transferType == TransferType.Summary) {
 
                 // intへパース
-                int csvColIndex2 = -1;
+                int csvColNo = -1;
                 // The value is parsed and checked against ColumnCount. An invalid value records a
                 // column 6 error, but the transfer row is still added with empty CSV values.
-                bool result = int.TryParse(csvColIndex, out csvColIndex2);
-
-                // csvColIndex2を検索、存在しない場合はエラー
-                if (result && IsCsvColIndexValid(csvColIndex2)) {
+                // csvColNoを検索、存在しない場合はエラー
+                if (int.TryParse(csvColIndex, out csvColNo) && IsCsvColIndexValid(csvColNo)) {
 
                     // CSVItemTableの内容を検索
-                    CommonCsv.CsvItemRow aCsvItemRow = RepoData.CsvDic[pCsvId].CsvItem.FirstOrDefault(c => c.ItemId == string.Format("Col_{0}", csvColIndex2));
+                    CommonCsv.CsvItemRow aCsvItemRow = RepoData.CsvDic[pCsvId].CsvItem.FirstOrDefault(c => c.ItemId == string.Format("Col_{0}", csvColNo));
 
                     // 検索された各項目を挿入
-                    CsvItemKey = csvId;
+                    csvItemKey = csvId;
                     csvItemId = aCsvItemRow.CsvItemKey;
                     webURL = aCsvItemRow.ItemId;
                 } else {
@@ -1307,8 +1304,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
                 sectionId,                                                             // SectionId
                 displayFlg,                                                            // DisplayFlg
                 transferType,                                                          // TransferType
-                CsvItemKey,                                                            // CsvItemKey
-                csvItemId,                                                             // CsviTemId
+                csvItemKey,                                                            // CsvItemKey
+                csvItemId,                                                             // CsvItemId
                 0,                                                                     // CsvItemKeyNest
                 webURL,                                                                // WebURL
                 (transferType == TransferType.Parameter) ? paramId : string.Empty,    // ParamId
@@ -1360,16 +1357,16 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Create {
         /// <param name="commonCsv">CSV共通情報</param>
         /// <param name="pCsvId">対象CSV定義ID</param>
         private void AddCsvItemRow(CommonCsv commonCsv, string pCsvId) {
-            // CSV列数を取得する
-            int colLen = commonCsv.CsvItem.Count + 1;
+            // 追加する列の番号 ( 1起点 ) を取得する
+            int colNo = commonCsv.CsvItem.Count + 1;
 
             commonCsv.CsvItem.AddCsvItemRow(
                 pCsvId,                                                                // CsvId
                 Guid.NewGuid().ToString(),                                             // CsvItemKey
-                string.Format("Col_{0}", colLen),                                      // ItemId
-                string.Format("Column_{0}", colLen),                                   // CsvItemName
+                string.Format("Col_{0}", colNo),                                       // ItemId
+                string.Format("Column_{0}", colNo),                                    // CsvItemName
                 DataType.String,                                                       // DataType
-                colLen                                                               // ItemOrder
+                colNo                                                                  // ItemOrder
             );
         }
 

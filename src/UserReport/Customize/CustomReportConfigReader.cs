@@ -121,7 +121,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                 // The section marker in column 0 only switches the current section when it matches
                 // a known keyword. Other rows keep the previous section, so the data rows under a
                 // marker are handled by that marker's handler.
-                this.GetCurrentConfigSection(ReadValue(0, y));
+                this.UpdateCurrentConfigSection(ReadValue(0, y));
                 if (ConfigSection.ExcelSectionDefinition == currentConfigSection)
                 {
                     //Handle Excel File Section Definition section
@@ -290,10 +290,8 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                 // the indexes are consistent. This lookup assumes the section exists in the
                 // repository.
                 ReportRepository.ExcelReportSectionRow excelReportSection = reportRepository.ExcelReportSection.FirstOrDefault(ers => ers.ReportId == this.reportId && ers.SectionId == sectionId);
-                int relativeRow = cellRowIndex - excelReportSection.StartRowOdd;
-                int relativeColumn = cellColIndex - excelReportSection.StartColumnOdd;
-                row.RelativeRow = relativeRow;
-                row.RelativeColumn = relativeColumn;
+                row.RelativeRow = cellRowIndex - excelReportSection.StartRowOdd;
+                row.RelativeColumn = cellColIndex - excelReportSection.StartColumnOdd;
             }
 
             logger.Debug("HandleExcelItemDefinitionSection END");
@@ -355,7 +353,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
         /// <summary>
         /// An unrecognized name leaves currentConfigSection unchanged instead of resetting it.
         /// </summary>
-        private void GetCurrentConfigSection(string sectionName)
+        private void UpdateCurrentConfigSection(string sectionName)
         {
             if (Word.TaltavioReportSection == sectionName)
             {
@@ -436,14 +434,14 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
         {
             // A position must start with at least one letter. An index of 0 means a leading digit,
             // and -1 means there are no digits at all; both are rejected.
-            int indexOfColumn = value.IndexOfAny("0123456789".ToCharArray());
-            if (indexOfColumn <= 0)
+            int firstDigitIndex = value.IndexOfAny("0123456789".ToCharArray());
+            if (firstDigitIndex <= 0)
             {
                 AddIsCellPositionValidError(value, field, colPos, rowPos);
                 return false;
             }
 
-            string columnString = value.Substring(0, indexOfColumn);
+            string columnString = value.Substring(0, firstDigitIndex);
 
             // Check if column is alphabet
             if (!Regex.IsMatch(columnString, @"^[a-zA-Z]+$"))
@@ -453,10 +451,10 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
             }
 
             // Check if row is number
-            int rowString;
+            int rowNo;
             // The row part must parse as an int. A value like "A1B" fails here, but a sign or zero
             // such as "A0" still parses.
-            if (!int.TryParse(value.Substring(indexOfColumn), out rowString))
+            if (!int.TryParse(value.Substring(firstDigitIndex), out rowNo))
             {
                 AddIsCellPositionValidError(value, field, colPos, rowPos);
                 return false;
@@ -466,7 +464,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
             int columnIndex = ExcelUtil.ConvertToColIndex(columnString.ToUpper());
             // Exceeding either the column limit or the row limit reports the overflow message
             // instead of the format message.
-            if(columnIndex > ExcelUtil.EXCEL_MAX_COLUMN || rowString > ExcelUtil.EXCEL_MAX_ROW)
+            if(columnIndex > ExcelUtil.EXCEL_MAX_COLUMN || rowNo > ExcelUtil.EXCEL_MAX_ROW)
             {
                 AddIsCellPositionValidError(value, field, colPos, rowPos, true);
                 return false;

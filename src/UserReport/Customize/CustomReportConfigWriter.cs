@@ -99,38 +99,37 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
 
         private void CreateExcelSectionDefinition(ReportRepository reportRepository)
         {
-            int rowCount = 0;
+            int rowIndex = 0;
             List<ReportRepository.ExcelReportSectionRow> excelReportSectionList = reportRepository.ExcelReportSection.OrderBy(ers => ers.SortOrder).ToList();
             for (int i = 0; i < excelReportSectionList.Count; i++)
             {
                 // Each new row is a copy of the current row inserted below it, so the template's
                 // single data row keeps its formatting. The last item reuses the row without
                 // inserting, so no extra row is left behind.
-                rowCount = DATAROW_INDEX_EXCEL_SECTION + (addedRowCount);
+                rowIndex = DATAROW_INDEX_EXCEL_SECTION + addedRowCount;
 
                 ReportRepository.ExcelReportSectionRow row = excelReportSectionList[i];
 
                 string sectionId = row.SectionId;
                 string oddRowRange = string.Format("{0}{1}:{2}{3}", ExcelUtil.ConvertToColString(row.StartColumnOdd), row.StartRowOdd, ExcelUtil.ConvertToColString(row.EndColumnOdd), row.EndRowOdd);
-                // This value holds the even-row range, written to column 3.
-                string eventRowRange = string.Format("{0}{1}:{2}{3}", ExcelUtil.ConvertToColString(row.StartColumnEven), row.StartRowEven, ExcelUtil.ConvertToColString(row.EndColumnEven), row.EndRowEven);
+                string evenRowRange = string.Format("{0}{1}:{2}{3}", ExcelUtil.ConvertToColString(row.StartColumnEven), row.StartRowEven, ExcelUtil.ConvertToColString(row.EndColumnEven), row.EndRowEven);
 
                 // Only add new row if not the last one
                 if (i != excelReportSectionList.Count - 1)
                 {
-                    CopyInsertRow(rowCount);
+                    CopyInsertRow(rowIndex);
                     addedRowCount++;
                 }
 
-                SetCellValue(sectionId, 1, rowCount);
-                SetCellValue(oddRowRange, 2, rowCount);
-                SetCellValue(eventRowRange, 3, rowCount);
+                SetCellValue(sectionId, 1, rowIndex);
+                SetCellValue(oddRowRange, 2, rowIndex);
+                SetCellValue(evenRowRange, 3, rowIndex);
             }
         }
 
         private void CreateExcelItemDefinition(ReportRepository reportRepository)
         {
-            int rowCount = 0;
+            int rowIndex = 0;
             List<ReportRepository.ExcelReportSectionRow> excelReportSectionList = reportRepository.ExcelReportSection.OrderBy(ers => ers.SortOrder).ToList();
             // The last item goes into the last section that holds items.
             int lastItemSectionIndex = excelReportSectionList.FindLastIndex(ers => reportRepository.ExcelReportItem.Any(ri => ri.SectionId == ers.SectionId));
@@ -140,7 +139,7 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                 List<ReportRepository.ExcelReportItemRow> excelReportItemList = reportRepository.ExcelReportItem.Where(ri => ri.SectionId == excelReportSection.SectionId).OrderBy(ri => ri.SortOrder).ToList();
                 for (int itemIndex = 0; itemIndex < excelReportItemList.Count; itemIndex++)
                 {
-                    rowCount = DATAROW_INDEX_EXCEL_ITEM + (addedRowCount);
+                    rowIndex = DATAROW_INDEX_EXCEL_ITEM + addedRowCount;
 
                     ReportRepository.ExcelReportItemRow excelReportItem = excelReportItemList[itemIndex];
 
@@ -149,54 +148,52 @@ namespace GenericList.Runtime.Reporting.Taltavio.UserReport.Customize
                     // Only add new row if not the last one
                     if (itemIndex != excelReportItemList.Count - 1 || sectionIndex != lastItemSectionIndex)
                     {
-                        CopyInsertRow(rowCount);
+                        CopyInsertRow(rowIndex);
                         addedRowCount++;
                     }
 
                     // An item without a data-transfer row with an event ID shows nothing, so it is
                     // written as not displayed.
-                    SetCellValue(dataTransferRow != null && dataTransferRow.DisplayFlg ? KEYWORD_YES : KEYWORD_NO, 1, rowCount);
+                    SetCellValue(dataTransferRow != null && dataTransferRow.DisplayFlg ? KEYWORD_YES : KEYWORD_NO, 1, rowIndex);
 
-                    SetCellValue(excelReportSection.SectionId, 2, rowCount);
-                    SetCellValue(excelReportItem.ItemId, 3, rowCount);
+                    SetCellValue(excelReportSection.SectionId, 2, rowIndex);
+                    SetCellValue(excelReportItem.ItemId, 3, rowIndex);
 
                     // This inverts the reader's relative position against the section's odd-range
                     // start.
                     int absoluteColumn = excelReportSection.StartColumnOdd + excelReportItem.RelativeColumn;
                     int absoluteRow = excelReportSection.StartRowOdd + excelReportItem.RelativeRow;
-                    string cellPos = ExcelUtil.ConvertToColString(absoluteColumn);
-                    SetCellValue(string.Format("{0}{1}", cellPos, absoluteRow), 4, rowCount);
+                    SetCellValue(string.Format("{0}{1}", ExcelUtil.ConvertToColString(absoluteColumn), absoluteRow), 4, rowIndex);
                 }
             }
         }
 
         private void CreateDetailEventDefinition(ReportRepository reportRepository)
         {
-            int rowCount = 0;
+            int rowIndex = 0;
 
             // Exclude particular detail event
             List<ReportRepository.ReportDetailEventRow> reportDetailEventList = reportRepository.ReportDetailEvent.Where(rde => rde.EventId != "PAGE").OrderBy(rde => rde.SortOrder).ToList();
             for (int i = 0; i < reportDetailEventList.Count; i++)
             {
-                rowCount = DATAROW_INDEX_DETAIL_EVENT + (addedRowCount);
+                rowIndex = DATAROW_INDEX_DETAIL_EVENT + addedRowCount;
 
                 ReportRepository.ReportDetailEventRow row = reportDetailEventList[i];
 
                 // Only add new row if not the last one
                 if (i != reportDetailEventList.Count - 1)
                 {
-                    CopyInsertRow(rowCount);
+                    CopyInsertRow(rowIndex);
                     addedRowCount++;
                 }
 
                 // Any print control type other than None is shown as "Yes". Reading "Yes" back
                 // does not restore the original type.
-                string printControlType = row.PrintControlType == PrintControlType.None ? KEYWORD_NO : KEYWORD_YES;
-                SetCellValue(printControlType, 1, rowCount);
+                SetCellValue(row.PrintControlType == PrintControlType.None ? KEYWORD_NO : KEYWORD_YES, 1, rowIndex);
 
-                SetCellValue(row.SectionId, 2, rowCount);
-                SetCellValue(row.EventId, 3, rowCount);
-                SetCellValue(row.DetailEventId, 4, rowCount);
+                SetCellValue(row.SectionId, 2, rowIndex);
+                SetCellValue(row.EventId, 3, rowIndex);
+                SetCellValue(row.DetailEventId, 4, rowIndex);
 
             }
         }
