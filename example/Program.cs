@@ -105,11 +105,11 @@ namespace Example {
         private static int Report(string[] args) {
             CreateReportConfigReader reader = ReadCreateConfig(args[1], args[2]);
             RepositoryData data = reader.RepoData;
-            int customize = Array.IndexOf(args, "--customize");
-            if (customize > 0) {
+            int customizeIndex = Array.IndexOf(args, "--customize");
+            if (customizeIndex > 0) {
                 CustomReportConfigReader customReader = new CustomReportConfigReader();
                 customReader.RepoData = data;
-                customReader.FileObject = ConfigFileObject(args[customize + 1], null, null);
+                customReader.FileObject = ConfigFileObject(args[customizeIndex + 1], null, null);
                 customReader.Read();
             }
             ReportRepository repository = data.ReportRepositoryList[0];
@@ -121,9 +121,9 @@ namespace Example {
             commonData.InputData.ReportOutuptDir = args[4];
             commonData.InputData.AzReportOutuptDir = new AzureStorageInfo { AzureDirectoryType = AzureDirectoryType.LocalStorage, LocalStorageId = "Reports", RelativePath = args[4] };
             commonData.InputData.PrintInfoList.Add(new PrintInfo { PrintDiv = args.Contains("--pdf") ? PrintDiv.PDF : PrintDiv.EX });
-            int passwords = Array.IndexOf(args, "--pdf-passwords");
-            if (passwords > 0) {
-                commonData.InputData.ExPdfInfo = new ExPdfInfo { UserPassword = args[passwords + 1], OwnerPassword = args[passwords + 2] };
+            int passwordsIndex = Array.IndexOf(args, "--pdf-passwords");
+            if (passwordsIndex > 0) {
+                commonData.InputData.ExPdfInfo = new ExPdfInfo { UserPassword = args[passwordsIndex + 1], OwnerPassword = args[passwordsIndex + 2] };
             }
             DataInfo detail = new DataInfo { ReportId = reportId, ReportEvent = repository.ReportEvent.First(e => e.EventId == "DETAIL") };
             commonData.DataObjectContainer.Add(detail, new DataObject(table));

@@ -40,8 +40,7 @@ namespace Tests {
         }
 
         private static void Code(string code, Action call) {
-            ListSystemException ex = Assert.Throws<ListSystemException>(call);
-            Assert.StartsWith("[" + code + "]", ex.Message);
+            Assert.StartsWith("[" + code + "]", Assert.Throws<ListSystemException>(call).Message);
         }
 
         private static List<List<object>> Rows(params List<object>[] rows) {

@@ -9,6 +9,7 @@ using GenericList.Common.Consts;
 using GenericList.Common.Consts.Enums;
 using GenericList.Common.Culture;
 using GenericList.Common.DataModel;
+using GenericList.Common.Util;
 using GenericList.Runtime.Listrante.Edit.Ex.ReportBuilder;
 using GenericList.Runtime.Listrante.Model;
 using GenericList.Runtime.Listrante.Model.Input;
@@ -114,7 +115,7 @@ namespace Tests {
         [Theory]
         [InlineData(".xlsx")]
         [InlineData(".xls")]
-        public void JobWritesHeaderBandsValuesAndTotal(string ext) {
+        public void ReportWritesHeaderBandsValuesAndTotal(string ext) {
             CommonData data = NewData(ext);
             ReportRepository repo = data.RepositoryData.ReportRepositoryList[0];
             DataTable table = data.DataObjectContainer.GetDataObject(data.DataObjectContainer.DataInfoList[0]).Table;
@@ -279,7 +280,7 @@ namespace Tests {
         }
 
         [Theory]
-        [InlineData(".xlsx", 16384, 1040000)]
+        [InlineData(".xlsx", ExcelUtil.EXCEL_MAX_COLUMN, 1040000)]
         [InlineData(".xls", 256, 60000)]
         public void IndexesItemsAndBandsOutOfBoundsAreRefused(string ext, int maxCol, int escapeRow) {
             CommonData data = NewData(ext);

@@ -206,11 +206,11 @@ namespace AdvanceSoftware.ExcelCreator {
         public bool MergeCells {
             set {
                 cell.creator.Run(() => {
-                    bool range = cell.ex > cell.sx || cell.ey > cell.sy;
-                    if (!value || range) {
+                    bool isRange = cell.ex > cell.sx || cell.ey > cell.sy;
+                    if (!value || isRange) {
                         cell.creator.RemoveMerges(cell.Sheet, cell.sx, cell.sy, cell.ex, cell.ey);
                     }
-                    if (value && range) {
+                    if (value && isRange) {
                         cell.creator.AddMerge(cell.Sheet, new CellRangeAddress(cell.sy, cell.ey, cell.sx, cell.ex));
                     }
                 });

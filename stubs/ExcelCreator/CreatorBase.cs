@@ -255,8 +255,7 @@ namespace AdvanceSoftware.ExcelCreator {
         /// <summary>シートを複製して insertAt の位置に置く</summary>
         public void CopySheet(int source, int insertAt, string name) {
             Run(() => {
-                ISheet copy = book.CloneSheet(source);
-                copy.IsSelected = false;
+                book.CloneSheet(source).IsSelected = false;
                 book.SetSheetName(book.NumberOfSheets - 1, name);
                 book.SetSheetOrder(name, insertAt);
             });
@@ -443,10 +442,10 @@ namespace AdvanceSoftware.ExcelCreator {
 
         #region 実行とエラー
         /// <summary>操作を実行し、失敗したら ErrorNo/ErrorMessage を設定して Error を発生させる</summary>
-        internal T Run<T>(Func<T> f) {
+        internal T Run<T>(Func<T> func) {
             int level = ++depth;
             try {
-                return f();
+                return func();
             } catch (Exception ex) {
                 if (level > 1) {
                     throw;
@@ -462,8 +461,8 @@ namespace AdvanceSoftware.ExcelCreator {
             }
         }
 
-        internal void Run(Action a) {
-            Run(() => { a(); return true; });
+        internal void Run(Action action) {
+            Run(() => { action(); return true; });
         }
 
         private void SetError(int no, string message) {
@@ -578,12 +577,12 @@ namespace AdvanceSoftware.ExcelCreator {
         }
 
         private Clip Capture(ISheet s, int x1, int y1, int x2, int y2) {
-            var c = new Clip { Y = y1, W = x2 - x1 + 1, H = y2 - y1 + 1 };
-            c.Rows = new ClipCell[c.H][];
-            c.Heights = new short[c.H];
+            var captured = new Clip { Y = y1, W = x2 - x1 + 1, H = y2 - y1 + 1 };
+            captured.Rows = new ClipCell[captured.H][];
+            captured.Heights = new short[captured.H];
             foreach (IRow row in Rows(s, y1, y2)) {
-                var cells = c.Rows[row.RowNum - y1] = new ClipCell[c.W];
-                c.Heights[row.RowNum - y1] = row.Height;
+                var cells = captured.Rows[row.RowNum - y1] = new ClipCell[captured.W];
+                captured.Heights[row.RowNum - y1] = row.Height;
                 for (int x = x1, last = Math.Min(x2, row.LastCellNum - 1); x <= last; x++) {
                     ICell cell = row.GetCell(x);
                     cells[x - x1] = cell == null ? null : ClipCell.Of(cell);
@@ -591,10 +590,10 @@ namespace AdvanceSoftware.ExcelCreator {
             }
             foreach (CellRangeAddress m in Merges(s)) {
                 if (m.FirstRow >= y1 && m.LastRow <= y2 && m.FirstColumn >= x1 && m.LastColumn <= x2) {
-                    c.Merges.Add(new CellRangeAddress(m.FirstRow - y1, m.LastRow - y1, m.FirstColumn - x1, m.LastColumn - x1));
+                    captured.Merges.Add(new CellRangeAddress(m.FirstRow - y1, m.LastRow - y1, m.FirstColumn - x1, m.LastColumn - x1));
                 }
             }
-            return c;
+            return captured;
         }
 
         private void PasteClip(ISheet s, int tx, int ty) {
@@ -614,7 +613,7 @@ namespace AdvanceSoftware.ExcelCreator {
                 if (cells != null) {
                     row.Height = clip.Heights[r];
                 }
-                int width = clip.WholeRow ? Math.Max(clip.W, (int)row.LastCellNum) : clip.W;
+                int width = clip.WholeRow ? Math.Max(clip.W, row.LastCellNum) : clip.W;
                 for (int c = 0; c < width; c++) {
                     ICell old = row.GetCell(tx + c);
                     if (old != null) {

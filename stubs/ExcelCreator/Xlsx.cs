@@ -28,8 +28,8 @@ namespace AdvanceSoftware.ExcelCreator.Xlsx {
         /// <summary>A1 形式のセル（"A1:B2" も可）</summary>
         public Cell Cell(string address) {
             return Run(() => {
-                CellRangeAddress a = CellRangeAddress.ValueOf(address);
-                return new Cell(this, a.FirstColumn, a.FirstRow, a.LastColumn, a.LastRow);
+                CellRangeAddress range = CellRangeAddress.ValueOf(address);
+                return new Cell(this, range.FirstColumn, range.FirstRow, range.LastColumn, range.LastRow);
             });
         }
 

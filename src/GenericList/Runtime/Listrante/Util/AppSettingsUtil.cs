@@ -16,8 +16,7 @@ namespace GenericList.Runtime.Listrante.Util {
         /// <remarks>キーが無い場合はfalse。</remarks>
         /// <returns>Azure上の場合はtrue</returns>
         public static bool IsAzurePlatfrom() {
-            string value = GetAppSetting(KEY_IS_AZURE_PLATFORM);
-            return string.Equals(value, bool.TrueString, StringComparison.OrdinalIgnoreCase);
+            return string.Equals(GetAppSetting(KEY_IS_AZURE_PLATFORM), bool.TrueString, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

@@ -78,8 +78,7 @@ namespace GenericList.Runtime.Listrante.Util {
             string tempPath = localPath + "." + Guid.NewGuid().ToString("N") + ".tmp";
             try {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(localPath)));
-                var blob = new BlobContainerClient(connectionString, container).GetBlobClient(blobName);
-                blob.DownloadTo(tempPath);
+                new BlobContainerClient(connectionString, container).GetBlobClient(blobName).DownloadTo(tempPath);
                 if (File.Exists(localPath)) {
                     File.Delete(localPath);
                 }
